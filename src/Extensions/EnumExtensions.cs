@@ -1,5 +1,4 @@
 using Grasshopper.Kernel;
-using Grasshopper.Kernel.Geometry.SpatialTrees;
 using Rhino.Geometry;
 using System;
 using System.Collections;

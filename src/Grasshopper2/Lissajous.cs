@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Rhino.Geometry;
 using Grasshopper.Kernel;
-using GrasshopperProjects.Properties;
 
 
 // Based on Lissajous 3D Curve https://rechneronline.de/function-graphs/

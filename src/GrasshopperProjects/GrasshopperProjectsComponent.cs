@@ -4,14 +4,8 @@ using System.Collections.Generic;
 using Grasshopper.Kernel;
 using Rhino.Geometry;
 using System.IO;
-using Grasshopper.GUI;
-using Grasshopper.Kernel.Geometry;
 using System.Linq;
-using Grasshopper.Kernel.Geometry.SpatialTrees;
 using Point3d = Rhino.Geometry.Point3d;
-using PointCloud = Rhino.Geometry.PointCloud;
-using Vector2d = Rhino.Geometry.Vector2d;
-using Rhino.FileIO;
 using System.Runtime.InteropServices;
 
 using Accord;

@@ -4,13 +4,8 @@ using System.Linq;
 using Grasshopper.Kernel;
 using Rhino.Geometry;
 using Rhino;
-using Rhino.DocObjects;
-using Rhino.Collections;
-using GH_IO;
-using GH_IO.Serialization;
 using System.Drawing;
 using Extensions;
-using Grasshopper.Kernel.Parameters;
 using Grasshopper.Kernel.Types;
 
 namespace Ordering

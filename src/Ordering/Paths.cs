@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Extensions;
-using Arguments;
 using Accord.Math;
 
 namespace Ordering

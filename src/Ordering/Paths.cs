@@ -167,9 +167,7 @@ namespace Ordering
                     else if (from < to && to == from + 1 && from % 2 == 0) distances[from, to] = 1;//enable vertical neighbours
                     else
                     {
-                        // The cast applies before scaling, so a length of 2.7 gives 2 * 100 = 200,
-                        // not 270.
-                        if (!Intersection[from, to]) distances[from, to] = (int)lines[from, to].Length * DistCoef;//normal distances
+                        if (!Intersection[from, to]) distances[from, to] = (int)(lines[from, to].Length * DistCoef);//normal distances
                         else
                         {
                             // Blocked moves get the large cost and an empty line so they are not

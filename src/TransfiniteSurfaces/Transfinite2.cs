@@ -145,10 +145,10 @@ namespace TransfiniteSurfaces
 
 
             List<NurbsSurface> Srfs = new List<NurbsSurface>();
-            // Surface is fitted through SumPoint (Points4), the grid without the bilinear
-            // correction, while the corrected grid is returned on M3. The point count must equal
-            // (Res+1)^2, which the nested loops guarantee.
-            var transfiniteSrf = NurbsSurface.CreateThroughPoints(Points4, Resolution + 1, Resolution + 1, 3, 3, false, false);
+            // Surface is fitted through transFinite1 (Points5), the grid with the bilinear
+            // correction, which is also returned on M3. The point count must equal (Res+1)^2,
+            // which the nested loops guarantee.
+            var transfiniteSrf = NurbsSurface.CreateThroughPoints(Points5, Resolution + 1, Resolution + 1, 3, 3, false, false);
 
 
             Srfs.Add(transfiniteSrf);

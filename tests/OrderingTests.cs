@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Grasshopper.Kernel.Types;
 using Ordering;
 using Rhino.Geometry;
 using Xunit;
@@ -8,8 +9,25 @@ namespace GrasshopperProjects.Tests
 {
     public class OrderingTests
     {
+        const int million = 1000000;
+
         static Curve Segment(double x0, double y0, double x1, double y1) =>
             new PolylineCurve(new[] { new Point3d(x0, y0, 0), new Point3d(x1, y1, 0) });
+
+        [Fact]
+        public void GraphOrdersEveryCurveEndOnceAndKeepsTheCheapestTrial()
+        {
+            var curves = new List<Curve> { Segment(0, 0, 0, 5), Segment(2, 0, 2, 5), Segment(4, 0, 4, 5), Segment(1, 6, 3, 6) };
+            var outputs = new Graph().Solve(curves, 3);
+
+            var order = Helpers.Items<int>(outputs[1]);
+            Assert.Equal(Enumerable.Range(0, 8), order.OrderBy(i => i));
+            for (int i = 0; i < order.Length; i += 2) Assert.Equal(order[i] / 2, order[i + 1] / 2);
+            var costs = Helpers.Items<int>(outputs[4]);
+            Assert.Equal(3, costs.Length);
+            Assert.Equal(order.Length, Helpers.Items<GH_Colour>(outputs[6]).Length);
+            Assert.All(Helpers.Items<Curve>(outputs[0]), c => Assert.Equal(1, c.Domain.Max));
+        }
 
         [Fact]
         public void GraphRoutesThroughShortMovesAtTheirRealCost()
@@ -19,6 +37,39 @@ namespace GrasshopperProjects.Tests
 
             Assert.Equal(new[] { 0, 1, 2, 3 }, Helpers.Items<int>(outputs[1]));
             Assert.Equal(new[] { 50 }, Helpers.Items<int>(outputs[4]));
+        }
+
+        [Fact]
+        public void PathsBlockAMoveThatCrossesAnotherCurve()
+        {
+            var curves = new List<Curve> { Segment(0, 0, 0, 4), Segment(4, 0, 4, 4), Segment(2, -10, 2, 10) };
+            var paths = new Paths(curves, true);
+
+            Assert.Equal(million, paths.GetDistance[1, 2]);
+            Assert.Equal(million, paths.GetDistance[2, 1]);
+            Assert.Equal(new Line(), paths.GetLines[1, 2]);
+            Assert.Equal(1, paths.GetDistance[0, 1]);
+            Assert.Equal(1019, paths.GetDistance[4, 0]);
+            Assert.Equal(new Line(curves[0].PointAtStart, curves[2].PointAtStart), paths.GetLines[4, 0]);
+        }
+
+        [Fact]
+        public void DijkstraTakesTheCheapestRouteAndMillionCostsOnlyOnTheFallbackPass()
+        {
+            var distances = new int[3, 3];
+            distances[0, 1] = 5;
+            distances[1, 2] = 5;
+            distances[0, 2] = 20;
+            var dijkstra = new Ordering.Dijkstra(3, distances);
+            Assert.Equal(new[] { 0, 1, 2 }, dijkstra.FindShortestPath(0, 2));
+            Assert.Equal(10, dijkstra.GetDistance);
+
+            distances = new int[3, 3];
+            distances[0, 1] = million;
+            Assert.Empty(new Ordering.Dijkstra(3, distances).FindShortestPath(0, 1));
+            dijkstra = new Ordering.Dijkstra(3, distances, true);
+            Assert.Equal(new[] { 0, 1 }, dijkstra.FindShortestPath(0, 1));
+            Assert.Equal(million, dijkstra.GetDistance);
         }
     }
 }

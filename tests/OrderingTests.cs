@@ -54,6 +54,20 @@ namespace GrasshopperProjects.Tests
         }
 
         [Fact]
+        public void PathsBlockARemainingMoveThatCrossesATravelMove()
+        {
+            var curves = new List<Curve> { Segment(0, 0, 0, 4), Segment(2, 4, 2, 0), Segment(1, 6, 3, 6), Segment(1, 2, 3, 2) };
+            var paths = new Paths(curves, true);
+            Assert.Equal(400, paths.GetDistance[4, 6]);
+
+            paths.ExcludeLines(new List<int> { 0, 1, 2, 3 });
+            Assert.Equal(million, paths.GetDistance[4, 6]);
+            Assert.Equal(400, paths.GetDistance[5, 7]);
+            paths.ResetChanges();
+            Assert.Equal(400, paths.GetDistance[4, 6]);
+        }
+
+        [Fact]
         public void DijkstraTakesTheCheapestRouteAndMillionCostsOnlyOnTheFallbackPass()
         {
             var distances = new int[3, 3];

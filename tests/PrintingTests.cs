@@ -85,13 +85,14 @@ namespace GrasshopperProjects.Tests
         {
             var file = WriteFile("paths.csv", "0,0,0\n10,0,0\n10,10,0\nPpathEnd ChannelID=1;\n0,0,1\n5,0,1\nPpathEnd ChannelID=2;\n" +
                                               "0,0,2\n5,5,2\nPpathEnd ChannelID=2;\n1,1,3\n2,2,3\nPpathEnd ChannelID=3;\n");
-            var outputs = new GCodePlugin().Solve(file);
+            var outputs = new GCodePlugin().Solve(file, 500, 2000, 2.0);
 
             var gcode = File.ReadAllLines(Path.ChangeExtension(file, ".gcode"));
             Assert.Equal(new[] { 1, 2, 3 }, gcode.Where(l => l.StartsWith(";----------- ChanelID")).Select(l => int.Parse(l.Split(' ')[3])));
             Assert.Equal(3, gcode.Count(l => l == "M164 S0"));
             Assert.Equal(new[] { "M163 S0 P0.5", "M163 S1 P0.5", "M163 S2 P0" }, gcode.SkipWhile(l => l != ";----------- ChanelID = 2 -----------").Skip(1).Take(3));
-            Assert.Contains("G1 X10.000 Y10.000 Z0.200 E4.180 F600.000", gcode);
+            Assert.Contains("G1 X0.000 Y0.000 Z0.400 F2000.000; Path 0.000", gcode);
+            Assert.Contains("G1 X10.000 Y10.000 Z0.400 E4.180 F500.000", gcode);
             Assert.Equal(9, gcode.Count(l => l.StartsWith("G1 X")));
             Assert.Equal(new[] { 1, 2, 2, 3 }, Helpers.Items<int>(outputs[1]));
             Assert.Equal(4, Helpers.Items<Curve>(outputs[0]).Length);

@@ -248,7 +248,7 @@ namespace Ordering
                     bool crossed = false;
                     for (int j = 0; j < NewPaths.Count && !crossed; j++)
                     {
-                        CurveIntersections x = Rhino.Geometry.Intersect.Intersection.CurveCurve(curves[j], lines[from, to].ToNurbsCurve(), DocTol, DocTol);
+                        CurveIntersections x = Rhino.Geometry.Intersect.Intersection.CurveCurve(NewPaths[j].ToNurbsCurve(), lines[from, to].ToNurbsCurve(), DocTol, DocTol);
                         if (x.Count() != 0)
                             for (int i = 0; i < x.Count; i++)
                             {

@@ -22,7 +22,6 @@ namespace Grasshopper.Kernel
     {
         public string Name { get; internal set; }
         public string NickName { get; internal set; }
-        public string Description { get; internal set; }
         public GH_ParamAccess Access { get; internal set; }
         public Type Type { get; internal set; }
         public object Default { get; internal set; }
@@ -159,7 +158,7 @@ namespace Grasshopper.Kernel
             public GH_Param this[int index] => parameters[index];
 
             void Add(Type type, string name, string nickname, string description, GH_ParamAccess access, object @default) =>
-                parameters.Add(new GH_Param { Type = type, Name = name, NickName = nickname, Description = description, Access = access, Default = @default });
+                parameters.Add(new GH_Param { Type = type, Name = name, NickName = nickname, Access = access, Default = @default });
 
             public void AddTextParameter(string name, string nickname, string description, GH_ParamAccess access, string @default = null) =>
                 Add(typeof(string), name, nickname, description, access, @default);
@@ -203,10 +202,10 @@ namespace Grasshopper.Kernel.Types
 {
     public class GH_Colour
     {
-        public GH_Colour(Color colour) { Value = colour; }
+        readonly Color colour;
 
-        public Color Value { get; }
+        public GH_Colour(Color colour) { this.colour = colour; }
 
-        public override string ToString() => Value.Name;
+        public override string ToString() => colour.Name;
     }
 }

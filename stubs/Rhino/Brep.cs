@@ -13,11 +13,10 @@ namespace Rhino.Geometry
 
         internal Brep(string kind, BoundingBox box) { Kind = kind; Box = box; }
 
-        public string Kind { get; }
-        public BoundingBox Box { get; private set; }
+        internal string Kind { get; }
+        internal BoundingBox Box { get; private set; }
         public Curve Rail { get; private set; }
         public List<double> Radii { get; private set; }
-        public PipeCapMode Cap { get; private set; }
 
         /// <summary>
         /// One pipe along the rail; its box is the rail's, widened by the largest radius.
@@ -28,7 +27,7 @@ namespace Rhino.Geometry
         public static Brep[] CreatePipe(Curve rail, IEnumerable<double> railRadiiParameters, IEnumerable<double> radii, bool localBlending, PipeCapMode cap, bool fitRail, double absoluteTolerance, double angleToleranceRadians)
         {
             var r = radii.ToList();
-            var pipe = new Brep("Pipe", rail.GetBoundingBox().Inflate(r.Max())) { Rail = rail, Radii = r, Cap = cap };
+            var pipe = new Brep("Pipe", rail.GetBoundingBox().Inflate(r.Max())) { Rail = rail, Radii = r };
             return new[] { pipe };
         }
 

@@ -48,7 +48,7 @@ namespace Rhino.Geometry
         public double Z { get; set; }
 
         public static Vector3d XAxis => new Vector3d(1, 0, 0);
-        public static Vector3d YAxis => new Vector3d(0, 1, 0);
+        internal static Vector3d YAxis => new Vector3d(0, 1, 0);
         public static Vector3d ZAxis => new Vector3d(0, 0, 1);
 
         public double Length => Math.Sqrt(X * X + Y * Y + Z * Z);
@@ -67,9 +67,6 @@ namespace Rhino.Geometry
         public static Vector3d operator *(double t, Vector3d a) => new Vector3d(t * a.X, t * a.Y, t * a.Z);
         public static double operator *(Vector3d a, Vector3d b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;
 
-        public static Vector3d CrossProduct(Vector3d a, Vector3d b) =>
-            new Vector3d(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
-
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", X, Y, Z);
     }
 
@@ -77,23 +74,23 @@ namespace Rhino.Geometry
     {
         public Interval(double t0, double t1) { T0 = t0; T1 = t1; }
 
-        public double T0 { get; }
-        public double T1 { get; }
+        internal double T0 { get; }
+        internal double T1 { get; }
         public double Min => Math.Min(T0, T1);
         public double Max => Math.Max(T0, T1);
     }
 
     public struct Plane
     {
-        public Plane(Point3d origin, Vector3d xAxis, Vector3d yAxis, Vector3d zAxis)
+        Plane(Point3d origin, Vector3d xAxis, Vector3d yAxis, Vector3d zAxis)
         {
             Origin = origin; XAxis = xAxis; YAxis = yAxis; ZAxis = zAxis;
         }
 
-        public Point3d Origin { get; }
-        public Vector3d XAxis { get; }
-        public Vector3d YAxis { get; }
-        public Vector3d ZAxis { get; }
+        internal Point3d Origin { get; }
+        internal Vector3d XAxis { get; }
+        internal Vector3d YAxis { get; }
+        internal Vector3d ZAxis { get; }
 
         public static Plane WorldXY => new Plane(Point3d.Origin, Vector3d.XAxis, Vector3d.YAxis, Vector3d.ZAxis);
 
@@ -109,8 +106,8 @@ namespace Rhino.Geometry
             Max = new Point3d(list.Max(p => p.X), list.Max(p => p.Y), list.Max(p => p.Z));
         }
 
-        public Point3d Min { get; }
-        public Point3d Max { get; }
+        internal Point3d Min { get; }
+        internal Point3d Max { get; }
         public Point3d Center => 0.5 * (Min + Max);
 
         internal BoundingBox Inflate(double amount) =>
@@ -190,8 +187,8 @@ namespace Rhino.Geometry
         public Line(double x0, double y0, double z0, double x1, double y1, double z1)
             : this(new Point3d(x0, y0, z0), new Point3d(x1, y1, z1)) { }
 
-        public Point3d From { get; set; }
-        public Point3d To { get; set; }
+        public Point3d From { get; private set; }
+        public Point3d To { get; private set; }
         public double Length => From.DistanceTo(To);
 
         /// <summary>

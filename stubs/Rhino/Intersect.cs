@@ -11,7 +11,7 @@ namespace Rhino.Geometry.Intersect
     {
         public double ParameterA { get; internal set; }
         public double ParameterB { get; internal set; }
-        public Point3d PointA { get; internal set; }
+        internal Point3d PointA { get; set; }
     }
 
     public class CurveIntersections : IEnumerable<IntersectionEvent>

@@ -67,6 +67,9 @@ namespace GrasshopperProjects.Printing
             // Reading must come before export, since export indexes the paths and channel IDs read
             // here.
             GCoder ppp = new GCoder(FileName, ExportFileName);
+            ppp.DepositionFeedRate = DFeedRate;
+            ppp.MoveFeedRate = MFeedRate;
+            ppp.DepositionScale = DepositionScale;
             
             ppp.ReadPpaths();
             ppp.ExportGcode();

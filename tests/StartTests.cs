@@ -1,6 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
-using Grasshopper.Kernel;
+using System.Reflection;
 using Xunit;
 
 namespace GrasshopperProjects.Tests
@@ -8,21 +9,28 @@ namespace GrasshopperProjects.Tests
     public class StartTests
     {
         [Fact]
-        public void PluginNamesItselfAndListsItsComponents()
+        public void StartPrintsThePluginAndListsItsComponents()
         {
-            var info = new GrasshopperProjectsInfo();
-            var components = typeof(GrasshopperProjectsInfo).Assembly.GetTypes()
-                .Where(t => typeof(GH_Component).IsAssignableFrom(t) && !t.IsAbstract)
-                .Select(t => (GH_Component)Activator.CreateInstance(t)).ToList();
+            var start = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Example.exe"));
+            var output = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                Assert.Equal(0, start.EntryPoint.Invoke(null, new object[] { new string[0] }));
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
 
-            Assert.Equal("GrasshopperProjects", info.Name);
-            Assert.Equal(new Guid("817d5c38-09ef-4718-9851-d8510816e311"), info.Id);
+            var lines = output.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            Assert.Equal("GrasshopperProjects 817d5c38-09ef-4718-9851-d8510816e311", lines[0]);
             Assert.Equal(
                 new[] { "3AxisAM", "3AxisGCode", "5AxisAMSim", "AllPaths", "BaseModel", "CurrentPath", "Extruder", "GCodePlugin", "Graph",
                         "Lissajous", "PCA", "PHCurves", "PHCurves", "Prism", "T0", "Transfinite surfaces", "TweenCurves", "ppmReader" },
-                components.Select(c => c.Name).OrderBy(n => n, StringComparer.Ordinal));
-            Assert.Empty(components.Single(c => c.Name == "Extruder").Solve());
-            Assert.Empty(components.Single(c => c.Name == "TweenCurves").Solve());
+                lines.Skip(1).Select(l => l.Split('\t')[0]).OrderBy(n => n, StringComparer.Ordinal));
+            Assert.Contains("PHCurves\tPHCurves\tCategory\tGrasshopper2.PHCurves", lines);
         }
     }
 }

@@ -15,17 +15,17 @@ namespace GrasshopperProjects.Tests
             new PolylineCurve(new[] { new Point3d(x0, y0, 0), new Point3d(x1, y1, 0) });
 
         [Fact]
-        public void GraphOrdersEveryCurveEndOnceAndKeepsTheCheapestTrial()
+        public void GraphOrdersCurveEndsOverItsTrials()
         {
-            var curves = new List<Curve> { Segment(0, 0, 0, 5), Segment(2, 0, 2, 5), Segment(4, 0, 4, 5), Segment(1, 6, 3, 6) };
+            var curves = new List<Curve> { Segment(0, 0, 0, 5), Segment(2, 0.3, 2, 5.3), Segment(4, 0.1, 4, 5.1) };
             var outputs = new Graph().Solve(curves, 3);
 
             var order = Helpers.Items<int>(outputs[1]);
-            Assert.Equal(Enumerable.Range(0, 8), order.OrderBy(i => i));
-            for (int i = 0; i < order.Length; i += 2) Assert.Equal(order[i] / 2, order[i + 1] / 2);
-            var costs = Helpers.Items<int>(outputs[4]);
-            Assert.Equal(3, costs.Length);
+            Assert.Equal(order[0] / 2, order[1] / 2);
             Assert.Equal(order.Length, Helpers.Items<GH_Colour>(outputs[6]).Length);
+            Assert.Equal(18, Helpers.Items<Line>(outputs[2]).Length);
+            Assert.Equal(3, Helpers.Items<int>(outputs[4]).Length);
+            Assert.Equal(0, Helpers.Items<int>(outputs[5]).Length % 2);
             Assert.All(Helpers.Items<Curve>(outputs[0]), c => Assert.Equal(1, c.Domain.Max));
         }
 

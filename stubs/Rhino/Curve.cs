@@ -95,8 +95,7 @@ namespace Rhino.Geometry
                     for (int j = 0; j <= degree; j++)
                     {
                         int i = first + j;
-                        if (i == 0) rest = rest - N[j] * (fitted[0] - Point3d.Origin);
-                        else if (i == pointCount - 1) rest = rest - N[j] * (fitted[i] - Point3d.Origin);
+                        if (i == 0 || i == pointCount - 1) rest = rest - N[j] * (fitted[i] - Point3d.Origin);
                         else A[k, i - 1] = N[j];
                     }
                     B[k, 0] = rest.X; B[k, 1] = rest.Y; B[k, 2] = rest.Z;

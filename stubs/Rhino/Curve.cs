@@ -181,23 +181,24 @@ namespace Rhino.Geometry
         public override string ToString() => GetType().Name + " degree " + degree + ": " + string.Join(" ", cps);
 
         /// <summary>
-        /// Points at the knots and at 'pieces' even steps inside each knot span (one step for
-        /// degree 1, where the curve is straight between knots), with their parameters.
+        /// The knots and 'pieces' even steps inside each knot span (one step for degree 1, where
+        /// the curve is straight between knots).
         /// </summary>
-        internal List<Tuple<double, Point3d>> Samples(int pieces)
+        List<double> Parameters(int pieces)
         {
-            var result = new List<Tuple<double, Point3d>>();
             var spans = SpanBounds();
+            var result = new List<double> { spans[0] };
             if (degree == 1) pieces = 1;
-            result.Add(Tuple.Create(spans[0], PointAt(spans[0])));
             for (int s = 0; s + 1 < spans.Count; s++)
-                for (int k = 1; k <= pieces; k++)
-                {
-                    double t = spans[s] + (spans[s + 1] - spans[s]) * k / pieces;
-                    result.Add(Tuple.Create(t, PointAt(t)));
-                }
+                for (int k = 1; k <= pieces; k++) result.Add(spans[s] + (spans[s + 1] - spans[s]) * k / pieces);
             return result;
         }
+
+        /// <summary>
+        /// The points at Parameters(pieces), with their parameters.
+        /// </summary>
+        internal List<Tuple<double, Point3d>> Samples(int pieces) =>
+            Parameters(pieces).Select(t => Tuple.Create(t, PointAt(t))).ToList();
 
         internal BoundingBox GetBoundingBox() => new BoundingBox(Samples(32).Select(s => s.Item2));
 
@@ -234,11 +235,11 @@ namespace Rhino.Geometry
         {
             var table = new List<Tuple<double, double>>();
             double length = 0, previous = Domain.Min;
-            foreach (var s in Samples(16))
+            foreach (var t in Parameters(16))
             {
-                length += LengthBetween(previous, s.Item1);
-                table.Add(Tuple.Create(s.Item1, length));
-                previous = s.Item1;
+                length += LengthBetween(previous, t);
+                table.Add(Tuple.Create(t, length));
+                previous = t;
             }
             return table;
         }

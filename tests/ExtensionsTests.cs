@@ -21,6 +21,10 @@ namespace GrasshopperProjects.Tests
             var later = new List<int> { 3, 4, 6 };
             later.AddCurveEnds(false);
             Assert.Equal(new[] { 4, 6, 7 }, later);
+
+            var single = new List<int> { 3 };
+            single.AddCurveEnds(false);
+            Assert.Empty(single);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -16,6 +17,17 @@ namespace GrasshopperProjects.Tests
         }
 
         public static T[] Items<T>(object output) => ((IEnumerable)output).Cast<T>().ToArray();
+
+        /// <summary>
+        /// Runs under a culture whose decimal separator is a comma.
+        /// </summary>
+        public static T InGermanCulture<T>(Func<T> run)
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try { return run(); }
+            finally { CultureInfo.CurrentCulture = culture; }
+        }
     }
 
     /// <summary>

@@ -108,19 +108,22 @@ namespace GrasshopperProjects.Tests
         [Fact]
         public void ThreeAxisGCodeConnectsNearPathsAndRetractsBetweenFarOnes()
         {
-            var file = WriteFile("ordered.csv", "0,0,0,0,0,0.5\n1,0,0,0,0,0.5\n2,0,0,0,0,0.5\n3,0,0,0,0,0.5\nPpathEnd\n" +
+            var file = WriteFile("ordered.csv", "0,0,0,0,0,0.5\r\n1,0,0,0,0,0.5\r\n2,0,0,0,0,0.5\r\n3,0,0,0,0,0.5\r\nPpathEnd\r\n\r\n" +
                                                 "3,0.2,0,0,0,0.5\n3,1,0,0,0,0.5\n3,2,0,0,0,0.5\n3,3,0,0,0,0.5\nPpathEnd\n" +
                                                 "9,9,0,0,0,0.5\n9,8,0,0,0,0.5\nPpathEnd\n" +
-                                                "20,0,0,0,0,0.5\n20,1,0,0,0,0.5\n20,2,0,0,0,0.5\n20,9,0,0,0,0.5\nPpathEnd\n");
+                                                "20,0,0,0,0,0.5\n20,9,0,0,0,0.5\n21,9,0,0,0,1\n21,0,0,0,0,0.5\nPpathEnd\n");
             var export = Path.Combine(Path.GetDirectoryName(file), "out.gcode");
-            var outputs = new Grasshopper2._3AxisGCode().Solve(file, 600, 300, 1500, 0.8, 5.0, export, true, 0.5, 1.0, 2.0);
+            var outputs = Helpers.InGermanCulture(() =>
+                new Grasshopper2._3AxisGCode().Solve(file, 600, 300, 1500, 0.8, 5.0, export, true, 0.5, 1.0, 2.0));
 
             Assert.Equal(3, Helpers.Items<Curve>(outputs[0]).Length);
-            Assert.Equal(0.4, Helpers.Items<Brep>(outputs[1])[0].Radii.Max(), 9);
+            var tube = Helpers.Items<Brep>(outputs[1])[2];
+            Assert.Equal(0.8, tube.Radii.Max(), 9);
+            Assert.Equal(tube.Rail.Domain.Max, tube.RadiiParameters.Last());
             var gcode = File.ReadAllLines(export);
             Assert.Contains("G1 X3.000 Y0.200 Z0.400 ; Connect paths - Path 2", gcode);
             Assert.Equal(3, gcode.Count(l => l.EndsWith("; A- Step Retract and Back Path 2")));
-            Assert.Equal("G1 X20.000 Y1.000 Z0.400 A16.8996 F600", gcode.First(l => l.StartsWith("G1 X20.000")));
+            Assert.Equal("G1 X20.000 Y9.000 Z0.400 A17.5715 F600", gcode.First(l => l.StartsWith("G1 X20.000")));
             Assert.Equal("G0 X150 Y150 F1000 ; Retract tool ", gcode.Last());
         }
     }

@@ -44,6 +44,7 @@ namespace Extensions
             else
             {
                 order.RemoveAt(0);
+                if (order.Count < 1) return;
             }
 
             // End

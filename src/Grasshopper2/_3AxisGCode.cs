@@ -7,6 +7,7 @@ using Grasshopper;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
  using System.IO;
+using System.Globalization;
 
 namespace Grasshopper2
 {
@@ -96,9 +97,8 @@ namespace Grasshopper2
             List<Point3d> newPpath = new List<Point3d>();
             List<double> tubeRadiis = new List<double>() ;
             string content = File.ReadAllText(m_PpathFileName);
-            // Lines are split on "\n" only, so a "\r" from CRLF files stays at the end of the last
-            // field.
-            string[] lines = content.Split(new string[] { "\n" }, StringSplitOptions.None);
+            // Lines end in "\n" or "\r\n".
+            string[] lines = content.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
             for (int i = 0; i < lines.Length; i++)
             {
                 string[] elements = lines[i].Split(new string[] { "," }, StringSplitOptions.None);
@@ -119,10 +119,9 @@ namespace Grasshopper2
                 }
 
                 // Columns 0-2 are X, Y, Z and column 5 is the radius; columns 3 and 4 are not
-                // read. A line with fewer than six fields throws. Parsing uses the current
-                // culture's decimal separator.
-                Point3d p = new Point3d(Convert.ToDouble(elements[0]), Convert.ToDouble(elements[1]), Convert.ToDouble(elements[2]));
-                double r = Convert.ToDouble(elements[5]);
+                // read. A line with fewer than six fields throws. Numbers use a decimal point.
+                Point3d p = new Point3d(Convert.ToDouble(elements[0], CultureInfo.InvariantCulture), Convert.ToDouble(elements[1], CultureInfo.InvariantCulture), Convert.ToDouble(elements[2], CultureInfo.InvariantCulture));
+                double r = Convert.ToDouble(elements[5], CultureInfo.InvariantCulture);
                 newPpath.Add(p);
                 tubeRadiis.Add(r);
             }
@@ -140,9 +139,9 @@ namespace Grasshopper2
                 List<double> radii = new List<double>();
                 for (int j = 0; j < m_Ppaths[i].Count; j++)
                 {
-                    // Evenly spaced parameters from 0 to 1: with 5 points they are 0, 0.25, 0.5,
-                    // 0.75, 1.
-                    parameters.Add(((double)j) / (m_Ppaths[i].Count - 1));
+                    // Evenly spaced parameters over the curve's domain: with 5 points they are at
+                    // 0, 0.25, 0.5, 0.75 and 1 of it.
+                    parameters.Add(c.Domain.ParameterAt(((double)j) / (m_Ppaths[i].Count - 1)));
                     radii.Add(m_DepositionScale * m_TubeRadiis[i][j]);
                 }
 
@@ -200,7 +199,7 @@ namespace Grasshopper2
                 // the previous F stays in effect.
                 if(i!=0 && b.DistanceTo(previousB)< m_ConnectDist)
                 {
-                    File.AppendAllText(m_ExportFileName, "G1 X" + b.X.ToString("0.000") + " Y" + (b.Y).ToString("0.000") + " Z" + b.Z.ToString("0.000") + " ; Connect paths - Path " + i.ToString() + "\n");
+                    File.AppendAllText(m_ExportFileName, "G1 X" + b.X.ToString("0.000", CultureInfo.InvariantCulture) + " Y" + (b.Y).ToString("0.000", CultureInfo.InvariantCulture) + " Z" + b.Z.ToString("0.000", CultureInfo.InvariantCulture) + " ; Connect paths - Path " + i.ToString() + "\n");
                 }
                 else
                 {
@@ -217,27 +216,29 @@ namespace Grasshopper2
                         {
                             Point3d pp = m_Ppaths[i - 1][j];
                             pp.Z += (double)j * stepZ + deltaZ;
-                            File.AppendAllText(m_ExportFileName, "G0 X" + pp.X.ToString("0.000") + " Y" + (pp.Y).ToString("0.000") + " Z" + pp.Z.ToString("0.000") + " A" + (aAxisPos - stepA).ToString("0.0000") + " F" + m_MoveFeedRate.ToString() + " ; A- Step Retract and Back Path " + (i-1).ToString() + "\n");
+                            File.AppendAllText(m_ExportFileName, "G0 X" + pp.X.ToString("0.000", CultureInfo.InvariantCulture) + " Y" + (pp.Y).ToString("0.000", CultureInfo.InvariantCulture) + " Z" + pp.Z.ToString("0.000", CultureInfo.InvariantCulture) + " A" + (aAxisPos - stepA).ToString("0.0000", CultureInfo.InvariantCulture) + " F" + m_MoveFeedRate.ToString() + " ; A- Step Retract and Back Path " + (i-1).ToString() + "\n");
                             aAxisPos -= stepA;
                         }
                     }
                     else
-                        File.AppendAllText(m_ExportFileName, "G0 Z" + (b.Z+m_ZRetract).ToString("0.000") + " A" + (aAxisPos - m_ARetract).ToString("0.0000") + " F" + m_MoveFeedRate.ToString() + ";A- Retract and Path " + i.ToString() + "\n");
+                    {
+                        File.AppendAllText(m_ExportFileName, "G0 Z" + (b.Z+m_ZRetract).ToString("0.000", CultureInfo.InvariantCulture) + " A" + (aAxisPos - m_ARetract).ToString("0.0000", CultureInfo.InvariantCulture) + " F" + m_MoveFeedRate.ToString() + ";A- Retract and Path " + i.ToString() + "\n");
+                        aAxisPos -= m_ARetract;
+                    }
 
                     //retract in A, move in Z
-                    File.AppendAllText(m_ExportFileName, "G0 X" + (b.X).ToString("0.000") + " Y" + (b.Y).ToString("0.000") + " Z" + b.Z.ToString("0.000") + " F" + m_MoveFeedRate.ToString() + "; Path " + i.ToString() + "\n");
+                    File.AppendAllText(m_ExportFileName, "G0 X" + (b.X).ToString("0.000", CultureInfo.InvariantCulture) + " Y" + (b.Y).ToString("0.000", CultureInfo.InvariantCulture) + " Z" + b.Z.ToString("0.000", CultureInfo.InvariantCulture) + " F" + m_MoveFeedRate.ToString() + "; Path " + i.ToString() + "\n");
                     blFirstPt = true;
-                    // After the back path, aAxisPos is ARetract lower, and adding it back primes
+                    // After the retract, aAxisPos is ARetract lower, and adding it back primes
                     // the extruder before deposition.
                     aAxisPos += m_ARetract;
-                    File.AppendAllText(m_ExportFileName, "G0 A" + aAxisPos.ToString("0.0000") + " F" + m_MoveFeedRate.ToString() + "; A+ Retract \n");
+                    File.AppendAllText(m_ExportFileName, "G0 A" + aAxisPos.ToString("0.0000", CultureInfo.InvariantCulture) + " F" + m_MoveFeedRate.ToString() + "; A+ Retract \n");
                 }
 
 
                 previousB = b;
-                // This is the straight distance from first to last point, not the curve length, so
-                // a closed loop measures about 0 and counts as short.
-                double pathLength = m_Ppaths[i][0].DistanceTo(m_Ppaths[i][m_Ppaths[i].Count-1]);
+                // The length along the path's points.
+                double pathLength = new Polyline(m_Ppaths[i]).Length;
                 for (int j = 1; j < m_Ppaths[i].Count; j++)
                 {
                     b = m_Ppaths[i][j];
@@ -256,7 +257,7 @@ namespace Grasshopper2
                         else
                             prefix = " F" + m_DepositionFeedRate.ToString();
                     }
-                    File.AppendAllText(m_ExportFileName,"G1 X" + (b.X).ToString("0.000") + " Y" + (b.Y).ToString("0.000") + " Z" + b.Z.ToString("0.000") + " A" + aAxisPos.ToString("0.0000") + prefix + "\n");
+                    File.AppendAllText(m_ExportFileName,"G1 X" + (b.X).ToString("0.000", CultureInfo.InvariantCulture) + " Y" + (b.Y).ToString("0.000", CultureInfo.InvariantCulture) + " Z" + b.Z.ToString("0.000", CultureInfo.InvariantCulture) + " A" + aAxisPos.ToString("0.0000", CultureInfo.InvariantCulture) + prefix + "\n");
                     blFirstPt = false;
                 }
             }

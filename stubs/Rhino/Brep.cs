@@ -1,5 +1,6 @@
 // Stand-in for RhinoCommon's solids (Rhino 3D, the CAD host). A Brep here is a plain record of what
-// made it, its kind and its bounding box (a pipe also keeps its rail and radii): no solid modelling.
+// made it, its kind and its bounding box (a pipe also keeps its rail, radii and their rail parameters):
+// no solid modelling.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -17,6 +18,7 @@ namespace Rhino.Geometry
         internal BoundingBox Box { get; private set; }
         public Curve Rail { get; private set; }
         public List<double> Radii { get; private set; }
+        public List<double> RadiiParameters { get; private set; }
 
         /// <summary>
         /// One pipe along the rail; its box is the rail's, widened by the largest radius.
@@ -27,7 +29,7 @@ namespace Rhino.Geometry
         public static Brep[] CreatePipe(Curve rail, IEnumerable<double> railRadiiParameters, IEnumerable<double> radii, bool localBlending, PipeCapMode cap, bool fitRail, double absoluteTolerance, double angleToleranceRadians)
         {
             var r = radii.ToList();
-            var pipe = new Brep("Pipe", rail.GetBoundingBox().Inflate(r.Max())) { Rail = rail, Radii = r };
+            var pipe = new Brep("Pipe", rail.GetBoundingBox().Inflate(r.Max())) { Rail = rail, Radii = r, RadiiParameters = railRadiiParameters.ToList() };
             return new[] { pipe };
         }
 

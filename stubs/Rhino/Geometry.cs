@@ -78,6 +78,7 @@ namespace Rhino.Geometry
         internal double T1 { get; }
         public double Min => Math.Min(T0, T1);
         public double Max => Math.Max(T0, T1);
+        public double ParameterAt(double normalizedParameter) => T0 + normalizedParameter * (T1 - T0);
     }
 
     public struct Plane
@@ -219,7 +220,9 @@ namespace Rhino.Geometry
     {
         public Polyline() { }
 
-        internal Polyline(IEnumerable<Point3d> points) : base(points) { }
+        public Polyline(IEnumerable<Point3d> points) : base(points) { }
+
+        public double Length => Enumerable.Range(1, Math.Max(Count - 1, 0)).Sum(i => this[i - 1].DistanceTo(this[i]));
 
         public PolylineCurve ToPolylineCurve() => new PolylineCurve(this);
 

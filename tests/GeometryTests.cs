@@ -50,7 +50,7 @@ namespace GrasshopperProjects.Tests
         [Fact]
         public void PpmReaderMakesOnePointPerRGBTriple()
         {
-            var lines = new List<string> { "255 0 0 0 255 0 ", "10 20 30 " };
+            var lines = new List<string> { "255 0 0 0 255 0 ", " 10  20 30 40" };
             var points = Helpers.Items<Point3d>(new ppmReader().Solve(lines)[0]);
 
             Assert.Equal(new[] { new Point3d(255, 0, 0), new Point3d(0, 255, 0), new Point3d(10, 20, 30) }, points);

@@ -23,9 +23,9 @@ namespace GrasshopperProjects.Tests
         [Fact]
         public void SimulationReadsPathsRadiiAndOneRotationPerPoint()
         {
-            var file = WriteFile("path.csv", "0,0,0,0,0,0.5\n1,0,0,0,0,0.5\n2,0,0,1.5707963267948966,0,0.6\nPpathEnd\n" +
-                                             "0,1,1,0,0,0.7\n1,1,1,0,3.141592653589793,0.8\nPpathEnd\n5,5,5,0,0,1\n");
-            var outputs = new GrasshopperProjectsComponent().Solve(file);
+            var file = WriteFile("path.csv", "0,0,0,0,0,0.5\r\n1,0,0,0,0,0.5\r\n2,0,0,1.5707963267948966,0,0.6\r\nPpathEnd\r\n\r\n" +
+                                             "0,1,1,0,0,0.7\r\n1,1,1,0,3.141592653589793,0.8\r\nPpathEnd\r\n5,5,5,0,0,1\r\n");
+            var outputs = Helpers.InGermanCulture(() => new GrasshopperProjectsComponent().Solve(file));
 
             Assert.Equal(new[] { 3, 2 }, Helpers.Items<Polyline>(outputs[0]).Select(p => p.Count));
             Assert.Equal(new[] { 0.6, 0.8 }, Helpers.Items<double>(outputs[1]));
@@ -78,6 +78,9 @@ namespace GrasshopperProjects.Tests
             Assert.Equal(new Point3d(3, 2, 0), tube.Rail.PointAtEnd);
             Assert.Equal(0.25, tube.Radii.Single());
             Assert.Equal(1, outputs[1]);
+
+            var first = (Brep)new CurrentPath().Solve(paths, 3, new[] { 0.5, 0.25 })[0];
+            Assert.Equal(new Point3d(3, 1, 0), first.Rail.PointAtEnd);
         }
 
         [Fact]
@@ -85,14 +88,16 @@ namespace GrasshopperProjects.Tests
         {
             var file = WriteFile("paths.csv", "0,0,0\n10,0,0\n10,10,0\nPpathEnd ChannelID=1;\n0,0,1\n5,0,1\nPpathEnd ChannelID=2;\n" +
                                               "0,0,2\n5,5,2\nPpathEnd ChannelID=2;\n1,1,3\n2,2,3\nPpathEnd ChannelID=3;\n");
-            var outputs = new GCodePlugin().Solve(file, 500, 2000, 2.0);
+            new GCodePlugin().Solve(file, 500, 2000, 2.0);
+            Assert.False(File.Exists(Path.ChangeExtension(file, ".gcode")));
+            var outputs = Helpers.InGermanCulture(() => new GCodePlugin().Solve(file, 500, 2000, 2.0, "", true));
 
             var gcode = File.ReadAllLines(Path.ChangeExtension(file, ".gcode"));
             Assert.Equal(new[] { 1, 2, 3 }, gcode.Where(l => l.StartsWith(";----------- ChanelID")).Select(l => int.Parse(l.Split(' ')[3])));
             Assert.Equal(3, gcode.Count(l => l == "M164 S0"));
             Assert.Equal(new[] { "M163 S0 P0.5", "M163 S1 P0.5", "M163 S2 P0" }, gcode.SkipWhile(l => l != ";----------- ChanelID = 2 -----------").Skip(1).Take(3));
             Assert.Contains("G1 X0.000 Y0.000 Z0.400 F2000.000; Path 0.000", gcode);
-            Assert.Contains("G1 X10.000 Y10.000 Z0.400 E4.180 F500.000", gcode);
+            Assert.Contains("G1 X10.000 Y10.000 Z0.400 E16.718 F500.000", gcode);
             Assert.Equal(9, gcode.Count(l => l.StartsWith("G1 X")));
             Assert.Equal(new[] { 1, 2, 2, 3 }, Helpers.Items<int>(outputs[1]));
             Assert.Equal(4, Helpers.Items<Curve>(outputs[0]).Length);

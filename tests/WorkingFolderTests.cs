@@ -16,7 +16,7 @@ namespace GrasshopperProjects.Tests
         {
             using (new WorkingFolder())
             {
-                var outputs = new Prism().Solve(4.0, 6.0, 2.0, 0.5, 600.0, 1, true, true, "block");
+                var outputs = Helpers.InGermanCulture(() => new Prism().Solve(4.0, 6.0, 2.0, 0.5, 600.0, 1, true, true, "block"));
 
                 var tubes = Helpers.Items<Brep>(outputs[0]);
                 Assert.Equal(12, tubes.Length);
@@ -27,7 +27,7 @@ namespace GrasshopperProjects.Tests
                 Assert.Equal("2.000,-1.500,-0.500,0,0,0.500", simulation[3]);
                 var gcode = File.ReadAllLines("D:/block.gcode");
                 Assert.Contains("G0 X-10.000 Y-10.000 Z10.500 F1500 ; Path 0", gcode);
-                Assert.Contains("G1 X2.000 Y-1.500 Z0.000 ; Connect paths - Path 2", gcode);
+                Assert.Contains("G1 X2.000 Y-1.500 Z0.000 A6.4968 ; Connect paths - Path 2", gcode);
                 Assert.Equal("G0 X150 Y150 F1000 ; Retract tool ", gcode.Last());
             }
         }
@@ -38,7 +38,7 @@ namespace GrasshopperProjects.Tests
             using (new WorkingFolder())
             {
                 File.WriteAllText("D:/Models/3Axis/Column2Ppaths.csv", "0,0,0\n4,0,0\nEnd\n7,7,7\nEnd\n0,0,2\n4,0,2\nEnd\n");
-                var outputs = new Grasshopper2._3AxisAM().Solve(1);
+                var outputs = Helpers.InGermanCulture(() => new Grasshopper2._3AxisAM().Solve(1));
 
                 Assert.Equal(2, Helpers.Items<Curve>(outputs[0]).Length);
                 Assert.Single(Helpers.Items<Brep>(outputs[2]));

@@ -1,9 +1,11 @@
+using System.Globalization;
+
 namespace Extensions
 {
     public static class DoubleExtensions
     {
         /// <summary>
-        /// dec = 3 gives "0.000" and dec = 0 gives "0"; the separator follows the current culture.
+        /// dec = 3 gives "0.000" and dec = 0 gives "0"; the separator is always a point.
         /// </summary>
         public static string ToS(this double num, int dec = 3)
         {
@@ -14,7 +16,7 @@ namespace Extensions
                 formatPattern += "0";
             }
 
-            return num.ToString(formatPattern);
+            return num.ToString(formatPattern, CultureInfo.InvariantCulture);
         }
     }
 }

@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace Extensions
 {
     public static class IntExtensions
@@ -14,7 +16,7 @@ namespace Extensions
                 formatPattern += "0";
             }
 
-            return num.ToString(formatPattern);
+            return num.ToString(formatPattern, CultureInfo.InvariantCulture);
         }
     }
 }

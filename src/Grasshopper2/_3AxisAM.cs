@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Linq;
 using Rhino.Geometry;
 using System.IO;
+using System.Globalization;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Types;
@@ -179,7 +180,7 @@ namespace Grasshopper2
                 }
 
 
-                Point3d p = new Point3d(Convert.ToDouble(sp[0]), Convert.ToDouble(sp[1]), Convert.ToDouble(sp[2]));
+                Point3d p = new Point3d(Convert.ToDouble(sp[0], CultureInfo.InvariantCulture), Convert.ToDouble(sp[1], CultureInfo.InvariantCulture), Convert.ToDouble(sp[2], CultureInfo.InvariantCulture));
                 // Points are clamped to Z >= tube radius so the tube never dips below the build
                 // plane.
                 if (p.Z < m_TubeRadius)
@@ -223,10 +224,10 @@ namespace Grasshopper2
                 {
                     // Each row is written as x,y,z,0,0,radius with three decimals, and a
                     // "PpathEnd" line follows each path.
-                    line = m_Ppaths[i][j].X.ToString("0.000") + "," + 
-                            m_Ppaths[i][j].Y.ToString("0.000") + "," + 
-                            m_Ppaths[i][j].Z.ToString("0.000") + ",0,0," + 
-                            m_TubeRadius.ToString("0.000") + "\n";
+                    line = m_Ppaths[i][j].X.ToString("0.000", CultureInfo.InvariantCulture) + "," + 
+                            m_Ppaths[i][j].Y.ToString("0.000", CultureInfo.InvariantCulture) + "," + 
+                            m_Ppaths[i][j].Z.ToString("0.000", CultureInfo.InvariantCulture) + ",0,0," + 
+                            m_TubeRadius.ToString("0.000", CultureInfo.InvariantCulture) + "\n";
 
                     File.AppendAllText(filepath, line);
                 }

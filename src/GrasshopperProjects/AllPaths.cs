@@ -169,9 +169,9 @@ namespace GrasshopperProjects
             for (int j = 0; j < newcurvenoEndIndex.Count - 1; j++)
             {
 
-                // Adds whole paths while EndIndex is beyond the running vertex total, which sets
-                // how many paths the loop below reads.
-                if (EndIndex > interpolcount)
+                // Adds whole paths while the EndIndex + 2 vertices kept are beyond the running
+                // vertex total, which sets how many paths the loop below reads.
+                if (EndIndex + 2 > interpolcount)
                 {
                     cntr += 1;
                     interpolcount += newcurvenoEndIndex[j + 1].Count;

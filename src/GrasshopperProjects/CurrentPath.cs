@@ -110,11 +110,12 @@ namespace GrasshopperProjects
                 var crv = Curve.CreateInterpolatedCurve(InternalPrintPaths, 1);
                 var r = radii[idxNum];
                 var tubes = new Brep[1];
-                // Short point lists are rebuilt with as many control points as there are points,
-                // at degree 2. Longer lists are capped at 25 control points, at degree 3.
+                // Short point lists are rebuilt with as many control points as there are points
+                // (at least three), at degree 2. Longer lists are capped at 25 control points, at
+                // degree 3.
                 if (InternalPrintPaths.Count < 25)
                 {
-                    NurbsCurve nurbsCrv = crv.Rebuild(ptlist.Length, 2, true);
+                    NurbsCurve nurbsCrv = crv.Rebuild(Math.Max(ptlist.Length, 3), 2, true);
 
                     tubes = Brep.CreatePipe(nurbsCrv, r, true, (PipeCapMode)cap, true, GH_Component.DocumentTolerance(), GH_Component.DocumentAngleTolerance());
                 }
@@ -230,7 +231,7 @@ namespace GrasshopperProjects
                     count = idx - subLenSum[subLenSum.Count - 2];
                 else
                 {
-                    if (idx < subLenSum[0])
+                    if (idx <= subLenSum[0])
                         count = idx;
                     else
                     {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Grasshopper.Kernel;
 using Rhino.Geometry;
 using System.IO;
+using System.Globalization;
 using System.Linq;
 using Point3d = Rhino.Geometry.Point3d;
 using System.Runtime.InteropServices;
@@ -152,9 +153,8 @@ namespace GrasshopperProjects
             string[] datas2;
 
             var totalData = System.IO.File.ReadAllText(dataPath);
-            // Splits only on "\n", so with CRLF files each line keeps a trailing "\r". The
-            // PpathEnd check below handles that case.
-            var datas1 = totalData.Split(new string[] { "\n" }, StringSplitOptions.None);
+            // Lines end in "\n" or "\r\n".
+            var datas1 = totalData.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
             foreach (var dataIndex1 in datas1)
             {
                 datas2 = dataIndex1.Split(new string[] { "," }, StringSplitOptions.None);
@@ -175,10 +175,10 @@ namespace GrasshopperProjects
                 else
                 {
 
-                    pt = new Point3d(Convert.ToDouble(datas2[0]), Convert.ToDouble(datas2[1]), Convert.ToDouble(datas2[2]));
-                    phi = Convert.ToDouble(datas2[3]);
-                    theta = Convert.ToDouble(datas2[4]);
-                    currentCRadius = Convert.ToDouble(datas2[5]);
+                    pt = new Point3d(Convert.ToDouble(datas2[0], CultureInfo.InvariantCulture), Convert.ToDouble(datas2[1], CultureInfo.InvariantCulture), Convert.ToDouble(datas2[2], CultureInfo.InvariantCulture));
+                    phi = Convert.ToDouble(datas2[3], CultureInfo.InvariantCulture);
+                    theta = Convert.ToDouble(datas2[4], CultureInfo.InvariantCulture);
+                    currentCRadius = Convert.ToDouble(datas2[5], CultureInfo.InvariantCulture);
 
 
                     newPath.Add(pt);

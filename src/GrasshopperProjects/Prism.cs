@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Globalization;
 
 namespace GrasshopperProjects 
 {
@@ -272,9 +273,9 @@ namespace GrasshopperProjects
             for (int i = 0; i < m_PrintLines.Count; i++)
             {
                 p = m_PrintLines[i].From;
-                File.AppendAllText(FileName, p.X.ToString("0.000") + "," + p.Y.ToString("0.000") + "," + p.Z.ToString("0.000") + ",0,0," + m_TubeRadius.ToString("0.000") + "\n");
+                File.AppendAllText(FileName, p.X.ToString("0.000", CultureInfo.InvariantCulture) + "," + p.Y.ToString("0.000", CultureInfo.InvariantCulture) + "," + p.Z.ToString("0.000", CultureInfo.InvariantCulture) + ",0,0," + m_TubeRadius.ToString("0.000", CultureInfo.InvariantCulture) + "\n");
                 p = m_PrintLines[i].To;
-                File.AppendAllText(FileName, p.X.ToString("0.000") + "," + p.Y.ToString("0.000") + "," + p.Z.ToString("0.000") + ",0,0," + m_TubeRadius.ToString("0.000") + "\n");
+                File.AppendAllText(FileName, p.X.ToString("0.000", CultureInfo.InvariantCulture) + "," + p.Y.ToString("0.000", CultureInfo.InvariantCulture) + "," + p.Z.ToString("0.000", CultureInfo.InvariantCulture) + ",0,0," + m_TubeRadius.ToString("0.000", CultureInfo.InvariantCulture) + "\n");
                 File.AppendAllText(FileName, "PpathEnd\n");
             }
         }
@@ -310,13 +311,15 @@ namespace GrasshopperProjects
             File.AppendAllText(FileName, "B0 C0\n");
 
             // A first path runs from a fixed purge point most of the way toward the start of the
-            // first line, so printing begins near it. This needs at least one print line, or
-            // indexing the first line throws.
+            // first line, so printing begins near it. Without print lines there is no first path.
             Point3d purgepoint = new Point3d(-10, -10, 10);
-            path.Add(purgepoint);
-            path.Add(purgepoint + 0.3 * (m_PrintLines[0].From - purgepoint));
-            path.Add(purgepoint + 0.7 * (m_PrintLines[0].From - purgepoint));
-            m_Ppaths.Add(path);
+            if (m_PrintLines.Count > 0)
+            {
+                path.Add(purgepoint);
+                path.Add(purgepoint + 0.3 * (m_PrintLines[0].From - purgepoint));
+                path.Add(purgepoint + 0.7 * (m_PrintLines[0].From - purgepoint));
+                m_Ppaths.Add(path);
+            }
             for (int i=0; i<m_PrintLines.Count; i++)
             {
                 path = new List<Point3d>();
@@ -341,22 +344,22 @@ namespace GrasshopperProjects
                 p.Z += m_TubeRadius;
 
                 // If the next path starts within one tube diameter plus 0.2 of the last point, the
-                // gap is bridged with a printing move and the extrusion total is advanced, but the
-                // line carries no A value so the motor is not moved for that bridge.
+                // gap is bridged with a printing move that extrudes for its length.
                 if (i != 0 && p.DistanceTo(pPt) < 2*m_TubeRadius + 0.2)
                 {
                     e += 0.06651616 * area * p.DistanceTo(pPt);
-                    File.AppendAllText(FileName, "G1 X" + p.X.ToString("0.000") +
-                                        " Y" + p.Y.ToString("0.000") +
-                                        " Z" + p.Z.ToString("0.000") +
+                    File.AppendAllText(FileName, "G1 X" + p.X.ToString("0.000", CultureInfo.InvariantCulture) +
+                                        " Y" + p.Y.ToString("0.000", CultureInfo.InvariantCulture) +
+                                        " Z" + p.Z.ToString("0.000", CultureInfo.InvariantCulture) +
+                                        " A" + e.ToString("0.0000", CultureInfo.InvariantCulture) +
                                         " ; Connect paths - Path " +
                                         i.ToString() + "\n");
                 }
                 else
                 {
-                    File.AppendAllText(FileName, "G0 X" + p.X.ToString("0.000") +
-                                        " Y" + p.Y.ToString("0.000") +
-                                        " Z" + p.Z.ToString("0.000") +
+                    File.AppendAllText(FileName, "G0 X" + p.X.ToString("0.000", CultureInfo.InvariantCulture) +
+                                        " Y" + p.Y.ToString("0.000", CultureInfo.InvariantCulture) +
+                                        " Z" + p.Z.ToString("0.000", CultureInfo.InvariantCulture) +
                                         " F1500 ; Path " +
                                         i.ToString() + "\n");
                     // After a travel move the next printing line repeats the feed rate, since G0
@@ -374,11 +377,11 @@ namespace GrasshopperProjects
                     e += 0.06651616 * area * dist;
                     pPt = p;
                     Fval = "";
-                    if (first) Fval = " F" + m_F.ToString();
-                    File.AppendAllText(FileName, "G1 X" + p.X.ToString("0.000") +
-                                          " Y" + p.Y.ToString("0.000") +
-                                          " Z" + p.Z.ToString("0.000") +
-                                          " A" + e.ToString("0.0000") +
+                    if (first) Fval = " F" + m_F.ToString(CultureInfo.InvariantCulture);
+                    File.AppendAllText(FileName, "G1 X" + p.X.ToString("0.000", CultureInfo.InvariantCulture) +
+                                          " Y" + p.Y.ToString("0.000", CultureInfo.InvariantCulture) +
+                                          " Z" + p.Z.ToString("0.000", CultureInfo.InvariantCulture) +
+                                          " A" + e.ToString("0.0000", CultureInfo.InvariantCulture) +
                                           Fval + "\n");
                     first = false;
                 }
@@ -388,11 +391,11 @@ namespace GrasshopperProjects
                 e += 0.06651616 * area * dist;
                 pPt = p;
                 Fval = "";
-                if (first) Fval = " F" + m_F.ToString();
-                File.AppendAllText(FileName, "G1 X" + p.X.ToString("0.000") +
-                                          " Y" + p.Y.ToString("0.000") +
-                                          " Z" + p.Z.ToString("0.000") +
-                                          " A" + e.ToString("0.0000") +
+                if (first) Fval = " F" + m_F.ToString(CultureInfo.InvariantCulture);
+                File.AppendAllText(FileName, "G1 X" + p.X.ToString("0.000", CultureInfo.InvariantCulture) +
+                                          " Y" + p.Y.ToString("0.000", CultureInfo.InvariantCulture) +
+                                          " Z" + p.Z.ToString("0.000", CultureInfo.InvariantCulture) +
+                                          " A" + e.ToString("0.0000", CultureInfo.InvariantCulture) +
                                           Fval + "\n");
                 first = false;
 

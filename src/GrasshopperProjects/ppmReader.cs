@@ -49,23 +49,21 @@ namespace GrasshopperProjects
             foreach (string dr in Colors)
             {
                 // split 255 255 254 255 255 252 ... to {255, 255, 254 ... 252}
-                List<string> pixelstrs = dr.Split().ToList();
+                List<string> pixelstrs = dr.Split(new char[0], StringSplitOptions.RemoveEmptyEntries).ToList();
 
 
                 // {255, 255, 254 ... 252} to {255, 255, 254 ... 252}
                 List<double> pixels = new List<double>();
-                // The last token is skipped, as a line ending in a space leaves an empty token. A
-                // line with no trailing separator loses its last value.
-                for (int i = 0; i < pixelstrs.Count - 1; i++)
+                // Runs of whitespace, leading or trailing, leave no empty tokens.
+                for (int i = 0; i < pixelstrs.Count; i++)
                 {
                     pixels.Add(Double.Parse(pixelstrs[i]));
                 }
 
 
                 List<Point3d> pts = new List<Point3d>();
-                // The bound rounds up, so a count not divisible by three reads past the end and
-                // throws.
-                for (int k = 0; k < (pixels.Count / 3.0); k++)
+                // Values left over after the last whole triple are not read.
+                for (int k = 0; k < (pixels.Count / 3); k++)
                 {
                     pts.Add(new Point3d(pixels[k * 3], pixels[(k * 3) + 1], pixels[(k * 3) + 2]));
                 }

@@ -71,12 +71,11 @@ namespace Rhino.Geometry
 
         /// <summary>
         /// A least-squares fit with pointCount control points over the same domain; the ends stay
-        /// where they are, the end tangents are not held. The degree drops to pointCount - 1 when
-        /// needed.
+        /// where they are, the end tangents are not held. Null when pointCount is not above the degree.
         /// </summary>
         public NurbsCurve Rebuild(int pointCount, int degree, bool preserveTangents)
         {
-            degree = Math.Min(degree, pointCount - 1);
+            if (pointCount <= degree) return null;
             double a = Domain.Min, b = Domain.Max;
             var newKnots = UniformKnots(pointCount, degree, a, b);
             var fitted = new Point3d[pointCount];

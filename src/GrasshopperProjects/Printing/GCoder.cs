@@ -15,19 +15,19 @@ namespace GrasshopperProjects.Printing
 {
     /// <summary>
     /// Reads a path list written as point rows ending in "PpathEnd" rows and writes gcode with a
-    /// mix command where the material channel changes. Channel list and curve list are static and
-    /// shared by all instances, so they grow across runs.
+    /// mix command where the material channel changes. Each instance keeps its own channel list
+    /// and curve list.
     /// </summary>
     class GCoder
     {
         private static IFormatProvider format = CultureInfo.InvariantCulture;
 		
         private static int decimal_precision = 3;
-        private static List<int> ChanelIDs = new List<int>();
+        private List<int> ChanelIDs = new List<int>();
         private        string filePath = @"C:\Users\galnedor\Desktop\Ppaths.csv";
         private        string ExportPath = @"C:\Users\galnedor\Desktop\Ppaths.gcode";
         private        List<List<Point3d>> m_Ppaths = new List<List<Point3d>>();
-        private        static List<Curve> m_Curves = new List<Curve>();
+        private        List<Curve> m_Curves = new List<Curve>();
         private        int dFeedRate=600;
         private        int mFeedRate=1000;
         private  double filament_diameter=1.75;
@@ -148,9 +148,10 @@ namespace GrasshopperProjects.Printing
                     
                     currentPoint.Z += heightAdjust;
                     dist = previousPoint.DistanceTo(currentPoint);
-                    // Extrusion grows linearly with distance: 10 units of travel add 2.0898 to E.
-                    // E is absolute, matching M82 in the start code.
-                    IncrementExtrution += 0.20898 * dist;
+                    // Extrusion grows linearly with distance, by four times the squared ratio of the
+                    // scaled nozzle to the filament: with nozzle 0.4, filament 1.75 and scale 1, 10
+                    // units of travel add 2.0898 to E. E is absolute, matching M82 in the start code.
+                    IncrementExtrution += 4 * Math.Pow(nozzle_diameter * depositionScale / filament_diameter, 2) * dist;
                     previousPoint = currentPoint;
                     File.AppendAllText(ExportPath,
                                         "G1" + this.X(currentPoint) + this.Y(currentPoint) + this.Z(currentPoint) + this.Text<double>("E",IncrementExtrution) + this.Text<int>("F",dFeedRate) +"\n");
@@ -207,12 +208,13 @@ namespace GrasshopperProjects.Printing
             
         }
         /// <summary>
-        /// Curves are appended, not replaced, so each read of CurveList adds another copy of every
-        /// path. Paths of fewer than three points use degree 2.
+        /// Each read of CurveList builds the curves anew. Paths of fewer than three points use
+        /// degree 2.
         /// </summary>
         private void SetCurves()
         {
             Curve C;
+            m_Curves.Clear();
 
             for (int i = 0; i < m_Ppaths.Count; i++)
             {
@@ -316,9 +318,9 @@ namespace GrasshopperProjects.Printing
                 l3 = 0.2;
             }
             string str="\n;----------- ChanelID = "+IDx.ToString()+" -----------\n"+
-            "M163 S0 P"+l1.ToString()+"\n"+
-            "M163 S1 P" + l2.ToString()+ "\n" +
-            "M163 S2 P" + l3.ToString()+"\n"+
+            "M163 S0 P"+l1.ToString(format)+"\n"+
+            "M163 S1 P" + l2.ToString(format)+ "\n" +
+            "M163 S2 P" + l3.ToString(format)+"\n"+
             "M164 S0\n";
             File.AppendAllText(ExportPath, str);
             return str;

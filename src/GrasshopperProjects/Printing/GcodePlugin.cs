@@ -72,9 +72,7 @@ namespace GrasshopperProjects.Printing
             ppp.DepositionScale = DepositionScale;
             
             ppp.ReadPpaths();
-            ppp.ExportGcode();
-            // Each access to CurveList appends curves to a shared static list, so repeated solves
-            // return growing lists.
+            if (SaveFile) ppp.ExportGcode();
             m_Curves = ppp.CurveList;
             m_ChanelLists = ppp.ChanelList;
 
@@ -86,9 +84,10 @@ namespace GrasshopperProjects.Printing
             get
             {
                 string UserName = System.Environment.UserName;
-                // The icon is loaded from a file under the current user's profile; if it is
-                // absent, loading throws.
-                return (System.Drawing.Bitmap)(System.Drawing.Image.FromFile(@"C:\Users\" + UserName + @"\source\repos\GrasshopperProjects\GrasshopperProjects\print.png"));
+                // The icon is loaded from a file under the current user's profile; without it
+                // there is no icon.
+                string iconPath = @"C:\Users\" + UserName + @"\source\repos\GrasshopperProjects\GrasshopperProjects\print.png";
+                return File.Exists(iconPath) ? (System.Drawing.Bitmap)(System.Drawing.Image.FromFile(iconPath)) : null;
             }
         }
         public override Guid ComponentGuid

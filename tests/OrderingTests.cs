@@ -65,6 +65,11 @@ namespace GrasshopperProjects.Tests
             Assert.Equal(400, paths.GetDistance[5, 7]);
             paths.ResetChanges();
             Assert.Equal(400, paths.GetDistance[4, 6]);
+
+            paths.ExcludeLines(new List<int> { 0, 1 });
+            paths.ExcludeLines(new List<int> { 0, 1, 3, 4 });
+            paths.BackUp();
+            Assert.Equal(paths.AllDistance[0, 2], paths.GetDistance[0, 2]);
         }
 
         [Fact]

@@ -75,8 +75,8 @@ namespace Ordering
             List<int> optinalPath = new List<int>();
 
             DA.GetDataList(0, crvs);
-            // When no Iteration value arrives, a single trial is run.
-            if (DA.GetData(1, ref amount)) { }
+            // When no Iteration value, or one below 1, arrives, a single trial is run.
+            if (DA.GetData(1, ref amount) && amount > 0) { }
             else { amount = 1; }
             // Optional path entries are read as consecutive (from, to) pairs of end indices.
             if (DA.GetDataList(2, optinalPath)) { useOptionalPath = true; }
@@ -326,10 +326,15 @@ namespace Ordering
             get
             {
                 string userName = System.Environment.UserName;
-                // The icon is loaded from the current user's local file path on every access, and
-                // an exception is thrown if the file is absent.
-                Bitmap bitmap = new Bitmap(Image.FromFile("C:\\Users\\" + userName + "\\source\\repos\\GrasshopperProjects\\GrasshopperProjects\\graph2d.png"));
-                return bitmap;
+                // The icon is loaded from the current user's local file path on every access;
+                // without the file there is no icon.
+                string iconPath = "C:\\Users\\" + userName + "\\source\\repos\\GrasshopperProjects\\GrasshopperProjects\\graph2d.png";
+                if (!System.IO.File.Exists(iconPath)) return null;
+                using (Image image = Image.FromFile(iconPath))
+                {
+                    Bitmap bitmap = new Bitmap(image);
+                    return bitmap;
+                }
             }
         }
 

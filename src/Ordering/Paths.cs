@@ -190,7 +190,7 @@ namespace Ordering
 
             // The snapshot is taken only when the last two entries are the two ends of one curve,
             // that is, after a whole curve was added.
-            if (PrintOrder.Last() == PrintOrder.SecondLast() - 1 || PrintOrder.Last() == PrintOrder.SecondLast() + 1)
+            if (PrintOrder.Last() != PrintOrder.SecondLast() && PrintOrder.Last() / 2 == PrintOrder.SecondLast() / 2)
             {
                 for (int m = 0; m < P_Count; m++) for (int i = 0; i < P_Count; i++)
                     {

@@ -61,7 +61,7 @@ namespace Ordering
                 // Point indices follow the same 2i and 2i+1 layout as Paths, so AddLine and
                 // SetDistance can look them up by target index.
                 pth.Add(new Path(2 * i, i, curves[i].PointAtStart));
-                pth.Add(new Path(2 * i + 1, i + 1, curves[i].PointAtEnd));
+                pth.Add(new Path(2 * i + 1, i, curves[i].PointAtEnd));
             }
         }
         public void SetLines()
@@ -98,7 +98,7 @@ namespace Ordering
                 {
                     // A missing or zero-length move yields length 0 and gets no surface.
                     if (pth[from].GetLineLength(to) == 0) continue;
-                    pth[from].AddPlane(NurbsSurface.CreateRuledSurface(lines[from, to].ToNurbsCurve(), MoveLine(lines[from,to]).ToNurbsCurve()), to);
+                    pth[from].AddPlane(NurbsSurface.CreateRuledSurface(pth[from].GetLine(to).ToNurbsCurve(), MoveLine(pth[from].GetLine(to)).ToNurbsCurve()), to);
                 }
             }
         }
@@ -135,15 +135,15 @@ namespace Ordering
         }
         public void FindInteresections2D()
         {
-            Intersection = Matrix.Create(points.Count, points.Count, true);
-            for (int from = 0; from < Matrix.Rows(lines); from++)
-                for (int to = from; to < Matrix.Columns(lines); to++)
+            Intersection = Matrix.Create(P_Count, P_Count, true);
+            for (int from = 0; from < P_Count; from++)
+                for (int to = from; to < P_Count; to++)
                 {
                     if (from == to || (from < to && to == from + 1 && from % 2 == 0)) continue;
                     bool crossed = false;
                     for (int j = 0; j < curves.Count && !crossed; j++)
                     {
-                        CurveIntersections x = Rhino.Geometry.Intersect.Intersection.CurveSurface(curves[j], planes[from][to], DocumentTolerance, DocumentTolerance);
+                        CurveIntersections x = Rhino.Geometry.Intersect.Intersection.CurveSurface(curves[j], pth[from].GetPlane(to), DocumentTolerance, DocumentTolerance);
                         if (x.Count() != 0)
                             for (int i = 0; i < x.Count; i++)
                             {

@@ -37,7 +37,7 @@ namespace GrasshopperProjects.Tests
         {
             using (new WorkingFolder())
             {
-                File.WriteAllText("D:/Models/3Axis/Column2Ppaths.csv", "0,0,0\n4,0,0\nEnd\n7,7,7\nEnd\n0,0,2\n4,0,2\nEnd\n");
+                File.WriteAllText("D:/Models/3Axis/Column2Ppaths.csv", "0,0,0\r\n4,0,0\r\nEnd\r\n7,7,7\r\nEnd\r\n0,0,2\n4,0,2\nEnd\n");
                 var outputs = Helpers.InGermanCulture(() => new Grasshopper2._3AxisAM().Solve(1));
 
                 Assert.Equal(2, Helpers.Items<Curve>(outputs[0]).Length);

@@ -130,9 +130,9 @@ namespace Grasshopper2
             }
 
             // The file holds lines of "x,y,z". A line whose first field is "End" closes the
-            // current curve, and blank lines are skipped.
+            // current curve, and blank lines are skipped. Lines end in "\n" or "\r\n".
             string text = File.ReadAllText(csvPath);
-            string[] lines = text.Split(new string[] { "\n" }, StringSplitOptions.None);
+            string[] lines = text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
 
             List<Point3d> tPs = new List<Point3d>();
 

@@ -103,6 +103,8 @@ namespace Rhino.Geometry
         public BoundingBox(IEnumerable<Point3d> points)
         {
             var list = points.ToList();
+            // No points give an empty box, its minimum above its maximum, as in the host.
+            if (list.Count == 0) { Min = new Point3d(1, 0, 0); Max = new Point3d(-1, 0, 0); return; }
             Min = new Point3d(list.Min(p => p.X), list.Min(p => p.Y), list.Min(p => p.Z));
             Max = new Point3d(list.Max(p => p.X), list.Max(p => p.Y), list.Max(p => p.Z));
         }

@@ -6,6 +6,7 @@ using System.Linq;
 using Rhino.Geometry;
 using System.IO;
 using System.Globalization;
+using Extensions;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Types;
@@ -224,10 +225,10 @@ namespace Grasshopper2
                 {
                     // Each row is written as x,y,z,0,0,radius with three decimals, and a
                     // "PpathEnd" line follows each path.
-                    line = m_Ppaths[i][j].X.ToString("0.000", CultureInfo.InvariantCulture) + "," + 
-                            m_Ppaths[i][j].Y.ToString("0.000", CultureInfo.InvariantCulture) + "," + 
-                            m_Ppaths[i][j].Z.ToString("0.000", CultureInfo.InvariantCulture) + ",0,0," + 
-                            m_TubeRadius.ToString("0.000", CultureInfo.InvariantCulture) + "\n";
+                    line = m_Ppaths[i][j].X.ToS(3) + "," + 
+                            m_Ppaths[i][j].Y.ToS(3) + "," + 
+                            m_Ppaths[i][j].Z.ToS(3) + ",0,0," + 
+                            m_TubeRadius.ToS(3) + "\n";
 
                     File.AppendAllText(filepath, line);
                 }

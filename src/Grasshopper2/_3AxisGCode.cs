@@ -8,6 +8,7 @@ using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
  using System.IO;
 using System.Globalization;
+using Extensions;
 
 namespace Grasshopper2
 {
@@ -199,7 +200,7 @@ namespace Grasshopper2
                 // the previous F stays in effect.
                 if(i!=0 && b.DistanceTo(previousB)< m_ConnectDist)
                 {
-                    File.AppendAllText(m_ExportFileName, "G1 X" + b.X.ToString("0.000", CultureInfo.InvariantCulture) + " Y" + (b.Y).ToString("0.000", CultureInfo.InvariantCulture) + " Z" + b.Z.ToString("0.000", CultureInfo.InvariantCulture) + " ; Connect paths - Path " + i.ToString() + "\n");
+                    File.AppendAllText(m_ExportFileName, "G1 X" + b.X.ToS(3) + " Y" + (b.Y).ToS(3) + " Z" + b.Z.ToS(3) + " ; Connect paths - Path " + i.ToString() + "\n");
                 }
                 else
                 {
@@ -216,23 +217,23 @@ namespace Grasshopper2
                         {
                             Point3d pp = m_Ppaths[i - 1][j];
                             pp.Z += (double)j * stepZ + deltaZ;
-                            File.AppendAllText(m_ExportFileName, "G0 X" + pp.X.ToString("0.000", CultureInfo.InvariantCulture) + " Y" + (pp.Y).ToString("0.000", CultureInfo.InvariantCulture) + " Z" + pp.Z.ToString("0.000", CultureInfo.InvariantCulture) + " A" + (aAxisPos - stepA).ToString("0.0000", CultureInfo.InvariantCulture) + " F" + m_MoveFeedRate.ToString() + " ; A- Step Retract and Back Path " + (i-1).ToString() + "\n");
+                            File.AppendAllText(m_ExportFileName, "G0 X" + pp.X.ToS(3) + " Y" + (pp.Y).ToS(3) + " Z" + pp.Z.ToS(3) + " A" + (aAxisPos - stepA).ToS(4) + " F" + m_MoveFeedRate.ToString() + " ; A- Step Retract and Back Path " + (i-1).ToString() + "\n");
                             aAxisPos -= stepA;
                         }
                     }
                     else
                     {
-                        File.AppendAllText(m_ExportFileName, "G0 Z" + (b.Z+m_ZRetract).ToString("0.000", CultureInfo.InvariantCulture) + " A" + (aAxisPos - m_ARetract).ToString("0.0000", CultureInfo.InvariantCulture) + " F" + m_MoveFeedRate.ToString() + ";A- Retract and Path " + i.ToString() + "\n");
+                        File.AppendAllText(m_ExportFileName, "G0 Z" + (b.Z+m_ZRetract).ToS(3) + " A" + (aAxisPos - m_ARetract).ToS(4) + " F" + m_MoveFeedRate.ToString() + ";A- Retract and Path " + i.ToString() + "\n");
                         aAxisPos -= m_ARetract;
                     }
 
                     //retract in A, move in Z
-                    File.AppendAllText(m_ExportFileName, "G0 X" + (b.X).ToString("0.000", CultureInfo.InvariantCulture) + " Y" + (b.Y).ToString("0.000", CultureInfo.InvariantCulture) + " Z" + b.Z.ToString("0.000", CultureInfo.InvariantCulture) + " F" + m_MoveFeedRate.ToString() + "; Path " + i.ToString() + "\n");
+                    File.AppendAllText(m_ExportFileName, "G0 X" + (b.X).ToS(3) + " Y" + (b.Y).ToS(3) + " Z" + b.Z.ToS(3) + " F" + m_MoveFeedRate.ToString() + "; Path " + i.ToString() + "\n");
                     blFirstPt = true;
                     // After the retract, aAxisPos is ARetract lower, and adding it back primes
                     // the extruder before deposition.
                     aAxisPos += m_ARetract;
-                    File.AppendAllText(m_ExportFileName, "G0 A" + aAxisPos.ToString("0.0000", CultureInfo.InvariantCulture) + " F" + m_MoveFeedRate.ToString() + "; A+ Retract \n");
+                    File.AppendAllText(m_ExportFileName, "G0 A" + aAxisPos.ToS(4) + " F" + m_MoveFeedRate.ToString() + "; A+ Retract \n");
                 }
 
 
@@ -257,7 +258,7 @@ namespace Grasshopper2
                         else
                             prefix = " F" + m_DepositionFeedRate.ToString();
                     }
-                    File.AppendAllText(m_ExportFileName,"G1 X" + (b.X).ToString("0.000", CultureInfo.InvariantCulture) + " Y" + (b.Y).ToString("0.000", CultureInfo.InvariantCulture) + " Z" + b.Z.ToString("0.000", CultureInfo.InvariantCulture) + " A" + aAxisPos.ToString("0.0000", CultureInfo.InvariantCulture) + prefix + "\n");
+                    File.AppendAllText(m_ExportFileName,"G1 X" + (b.X).ToS(3) + " Y" + (b.Y).ToS(3) + " Z" + b.Z.ToS(3) + " A" + aAxisPos.ToS(4) + prefix + "\n");
                     blFirstPt = false;
                 }
             }

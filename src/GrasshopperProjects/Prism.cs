@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Globalization;
+using Extensions;
 
 namespace GrasshopperProjects 
 {
@@ -273,9 +274,9 @@ namespace GrasshopperProjects
             for (int i = 0; i < m_PrintLines.Count; i++)
             {
                 p = m_PrintLines[i].From;
-                File.AppendAllText(FileName, p.X.ToString("0.000", CultureInfo.InvariantCulture) + "," + p.Y.ToString("0.000", CultureInfo.InvariantCulture) + "," + p.Z.ToString("0.000", CultureInfo.InvariantCulture) + ",0,0," + m_TubeRadius.ToString("0.000", CultureInfo.InvariantCulture) + "\n");
+                File.AppendAllText(FileName, p.X.ToS(3) + "," + p.Y.ToS(3) + "," + p.Z.ToS(3) + ",0,0," + m_TubeRadius.ToS(3) + "\n");
                 p = m_PrintLines[i].To;
-                File.AppendAllText(FileName, p.X.ToString("0.000", CultureInfo.InvariantCulture) + "," + p.Y.ToString("0.000", CultureInfo.InvariantCulture) + "," + p.Z.ToString("0.000", CultureInfo.InvariantCulture) + ",0,0," + m_TubeRadius.ToString("0.000", CultureInfo.InvariantCulture) + "\n");
+                File.AppendAllText(FileName, p.X.ToS(3) + "," + p.Y.ToS(3) + "," + p.Z.ToS(3) + ",0,0," + m_TubeRadius.ToS(3) + "\n");
                 File.AppendAllText(FileName, "PpathEnd\n");
             }
         }
@@ -348,18 +349,18 @@ namespace GrasshopperProjects
                 if (i != 0 && p.DistanceTo(pPt) < 2*m_TubeRadius + 0.2)
                 {
                     e += 0.06651616 * area * p.DistanceTo(pPt);
-                    File.AppendAllText(FileName, "G1 X" + p.X.ToString("0.000", CultureInfo.InvariantCulture) +
-                                        " Y" + p.Y.ToString("0.000", CultureInfo.InvariantCulture) +
-                                        " Z" + p.Z.ToString("0.000", CultureInfo.InvariantCulture) +
-                                        " A" + e.ToString("0.0000", CultureInfo.InvariantCulture) +
+                    File.AppendAllText(FileName, "G1 X" + p.X.ToS(3) +
+                                        " Y" + p.Y.ToS(3) +
+                                        " Z" + p.Z.ToS(3) +
+                                        " A" + e.ToS(4) +
                                         " ; Connect paths - Path " +
                                         i.ToString() + "\n");
                 }
                 else
                 {
-                    File.AppendAllText(FileName, "G0 X" + p.X.ToString("0.000", CultureInfo.InvariantCulture) +
-                                        " Y" + p.Y.ToString("0.000", CultureInfo.InvariantCulture) +
-                                        " Z" + p.Z.ToString("0.000", CultureInfo.InvariantCulture) +
+                    File.AppendAllText(FileName, "G0 X" + p.X.ToS(3) +
+                                        " Y" + p.Y.ToS(3) +
+                                        " Z" + p.Z.ToS(3) +
                                         " F1500 ; Path " +
                                         i.ToString() + "\n");
                     // After a travel move the next printing line repeats the feed rate, since G0
@@ -378,10 +379,10 @@ namespace GrasshopperProjects
                     pPt = p;
                     Fval = "";
                     if (first) Fval = " F" + m_F.ToString(CultureInfo.InvariantCulture);
-                    File.AppendAllText(FileName, "G1 X" + p.X.ToString("0.000", CultureInfo.InvariantCulture) +
-                                          " Y" + p.Y.ToString("0.000", CultureInfo.InvariantCulture) +
-                                          " Z" + p.Z.ToString("0.000", CultureInfo.InvariantCulture) +
-                                          " A" + e.ToString("0.0000", CultureInfo.InvariantCulture) +
+                    File.AppendAllText(FileName, "G1 X" + p.X.ToS(3) +
+                                          " Y" + p.Y.ToS(3) +
+                                          " Z" + p.Z.ToS(3) +
+                                          " A" + e.ToS(4) +
                                           Fval + "\n");
                     first = false;
                 }
@@ -392,10 +393,10 @@ namespace GrasshopperProjects
                 pPt = p;
                 Fval = "";
                 if (first) Fval = " F" + m_F.ToString(CultureInfo.InvariantCulture);
-                File.AppendAllText(FileName, "G1 X" + p.X.ToString("0.000", CultureInfo.InvariantCulture) +
-                                          " Y" + p.Y.ToString("0.000", CultureInfo.InvariantCulture) +
-                                          " Z" + p.Z.ToString("0.000", CultureInfo.InvariantCulture) +
-                                          " A" + e.ToString("0.0000", CultureInfo.InvariantCulture) +
+                File.AppendAllText(FileName, "G1 X" + p.X.ToS(3) +
+                                          " Y" + p.Y.ToS(3) +
+                                          " Z" + p.Z.ToS(3) +
+                                          " A" + e.ToS(4) +
                                           Fval + "\n");
                 first = false;
 

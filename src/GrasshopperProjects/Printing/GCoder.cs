@@ -121,6 +121,9 @@ namespace GrasshopperProjects.Printing
             // Points are raised by half the scaled nozzle width. Example: nozzle 0.4 and scale 1
             // give 0.2.
             heightAdjust = (nozzle_diameter * depositionScale)/ 2;
+            // Extrusion per unit of travel is four times the squared ratio of the scaled nozzle to
+            // the filament: 0.20898 with nozzle 0.4, filament 1.75 and scale 1.
+            double extrusionPerUnit = 4 * Math.Pow(nozzle_diameter * depositionScale / filament_diameter, 2);
 
             File.Delete(ExportPath);
 
@@ -148,10 +151,9 @@ namespace GrasshopperProjects.Printing
                     
                     currentPoint.Z += heightAdjust;
                     dist = previousPoint.DistanceTo(currentPoint);
-                    // Extrusion grows linearly with distance, by four times the squared ratio of the
-                    // scaled nozzle to the filament: with nozzle 0.4, filament 1.75 and scale 1, 10
-                    // units of travel add 2.0898 to E. E is absolute, matching M82 in the start code.
-                    IncrementExtrution += 4 * Math.Pow(nozzle_diameter * depositionScale / filament_diameter, 2) * dist;
+                    // Extrusion grows linearly with distance: at the default sizes 10 units of travel
+                    // add 2.0898 to E. E is absolute, matching M82 in the start code.
+                    IncrementExtrution += extrusionPerUnit * dist;
                     previousPoint = currentPoint;
                     File.AppendAllText(ExportPath,
                                         "G1" + this.X(currentPoint) + this.Y(currentPoint) + this.Z(currentPoint) + this.Text<double>("E",IncrementExtrution) + this.Text<int>("F",dFeedRate) +"\n");

@@ -202,7 +202,7 @@ namespace Grasshopper2
                 {
                     // Parameters are spaced uniformly by point index. This matches the curve
                     // parameter only if the interpolated domain is normalised.
-                    ts.Add((double)i/(double)(m_Ppaths[j].Count - 1));
+                    ts.Add((double)i / (m_Ppaths[j].Count - 1));
                     radii.Add(m_TubeRadius);
                 }
                 var tubes = Brep.CreatePipe(crv, ts, radii, false, PipeCapMode.Round, false, 0.01, 0.01);
@@ -281,7 +281,7 @@ namespace Grasshopper2
                     int crvID = m_PtCrvIDs[tPs[i][0]];
                     // PrintRatio is the path's point count divided by the total point count of its
                     // curve, so 1 means the whole curve was taken.
-                    double d1 = (double)tPs[i].Count / (double)m_CrvLens[crvID];
+                    double d1 = (double)tPs[i].Count / m_CrvLens[crvID];
                     double d2 = m_CrvPts[tPs[i][0]].DistanceTo(m_CrvPts[tPs[i][tPs[i].Count - 1]]);
                     File.AppendAllText(filepath, "Len = " + d2.ToString() + ", PrintRatio = " + d1.ToString() + "\n");
                 }

@@ -142,7 +142,7 @@ namespace Grasshopper2
                 {
                     // Evenly spaced parameters over the curve's domain: with 5 points they are at
                     // 0, 0.25, 0.5, 0.75 and 1 of it.
-                    parameters.Add(c.Domain.ParameterAt(((double)j) / (m_Ppaths[i].Count - 1)));
+                    parameters.Add(c.Domain.ParameterAt((double)j / (m_Ppaths[i].Count - 1)));
                     radii.Add(m_DepositionScale * m_TubeRadiis[i][j]);
                 }
 
@@ -194,7 +194,7 @@ namespace Grasshopper2
             for (int i=0; i < m_Ppaths.Count; i++)
             {
                 b = m_Ppaths[i][0];
-                b.Z += (double)deltaZ;
+                b.Z += deltaZ;
                 // A path starting within ConnectDist of the previous end is joined by one G1,
                 // without retraction. blFirstPt stays false, so no new feed rate is written and
                 // the previous F stays in effect.
@@ -211,12 +211,12 @@ namespace Grasshopper2
                         // 2 gives 4 steps of 0.5. The list is reversed in place, but it has
                         // already been written.
                         m_Ppaths[i - 1].Reverse();
-                        double stepZ = m_ZRetract / ((double)(m_Ppaths[i-1].Count - 1));
-                        double stepA = m_ARetract / ((double)(m_Ppaths[i-1].Count - 1));
+                        double stepZ = m_ZRetract / (m_Ppaths[i-1].Count - 1);
+                        double stepA = m_ARetract / (m_Ppaths[i-1].Count - 1);
                         for (int j=1;j<m_Ppaths[i-1].Count;j++)
                         {
                             Point3d pp = m_Ppaths[i - 1][j];
-                            pp.Z += (double)j * stepZ + deltaZ;
+                            pp.Z += j * stepZ + deltaZ;
                             File.AppendAllText(m_ExportFileName, "G0 X" + pp.X.ToS(3) + " Y" + (pp.Y).ToS(3) + " Z" + pp.Z.ToS(3) + " A" + (aAxisPos - stepA).ToS(4) + " F" + m_MoveFeedRate.ToString() + " ; A- Step Retract and Back Path " + (i-1).ToString() + "\n");
                             aAxisPos -= stepA;
                         }
@@ -243,7 +243,7 @@ namespace Grasshopper2
                 for (int j = 1; j < m_Ppaths[i].Count; j++)
                 {
                     b = m_Ppaths[i][j];
-                    b.Z += (double)deltaZ;
+                    b.Z += deltaZ;
                     distance = previousB.DistanceTo(b);
                     // A is absolute (M82), so it accumulates. A 10-unit segment adds 2.0898.
                     aAxisPos += 0.20898 * distance;

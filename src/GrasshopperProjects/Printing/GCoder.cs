@@ -100,7 +100,7 @@ namespace GrasshopperProjects.Printing
                 }
                 else
                 {
-                    Point3d position = new Point3d((double)double.Parse(lineValues[0], format),
+                    Point3d position = new Point3d(double.Parse(lineValues[0], format),
                                                    double.Parse(lineValues[1], format),
                                                    double.Parse(lineValues[2], format));
                     pt1.Add(position);

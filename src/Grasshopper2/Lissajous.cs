@@ -72,8 +72,6 @@ namespace Grasshopper2
             double z = 0.0;
 
             List<Point3d> points = new List<Point3d>();
-            List<double> radta_x = new List<double>();
-            List<double> radta_y = new List<double>();
             m_Tubes = new List<Brep>();
 
 
@@ -87,8 +85,6 @@ namespace Grasshopper2
                 // The lift of 1 plus the radius keeps a tube of that radius above z = 0, because
                 // cos is never below -1.
                 points.Add(new Point3d(x,y,z+1+m_TubeRadius));
-                radta_x.Add(t);
-                radta_y.Add(m_TubeRadius);
             }
 
             m_OutText = new List<string>();

@@ -257,8 +257,8 @@ namespace GrasshopperProjects
         private static void SetPipe4()
         {
             List<Point3d> ptList = new List<Point3d>();
-            List<double> widthList = new List<double>();
-            List<double> dSign = new List<double>();
+            List<double> divDomain = new List<double>();
+            List<double> radii = new List<double>();
 
             List<double> pipeRadius = new List<double>();
             Brep[] tubeArray;
@@ -279,9 +279,9 @@ namespace GrasshopperProjects
 
             m_CenterCrv = Curve.CreateInterpolatedCurve(ptList, 3);
 
-            widthList.Add(0.0); widthList.Add(1.0);
+            divDomain.Add(0.0); divDomain.Add(1.0);
             pipeRadius.Add(5.0); pipeRadius.Add(5.0);
-            dSign.Add(20.0); dSign.Add(20.0);
+            radii.Add(20.0); radii.Add(20.0);
 
 
 
@@ -289,7 +289,7 @@ namespace GrasshopperProjects
 
             // Radius 5 is held constant along the whole curve through parameters 0 and 1. Only the
             // first returned brep is used.
-            tubeArray = Brep.CreatePipe(m_CenterCrv, widthList, pipeRadius, false, PipeCapMode.Flat, false, 0.01, 0.01);
+            tubeArray = Brep.CreatePipe(m_CenterCrv, divDomain, pipeRadius, false, PipeCapMode.Flat, false, 0.01, 0.01);
 
 
             m_Base = tubeArray[0];
@@ -301,9 +301,9 @@ namespace GrasshopperProjects
         {
             List<Point3d> ptList = new List<Point3d>();
             List<Point3d> ptList2 = new List<Point3d>();
-            List<double> widthList = new List<double>();
-            List<double> sign2 = new List<double>();
-            List<double> sign1 = new List<double>();
+            List<double> divDomain = new List<double>();
+            List<double> branchRadii = new List<double>();
+            List<double> trunkRadii = new List<double>();
 
             Brep[] tubeArray;
             List<Brep> breps = new List<Brep>();
@@ -327,9 +327,9 @@ namespace GrasshopperProjects
 
 
 
-            widthList.Add(0.0); widthList.Add(1.0);
-            sign1.Add(20.0); sign1.Add(20.0);
-            sign2.Add(10.0); sign2.Add(10.0);
+            divDomain.Add(0.0); divDomain.Add(1.0);
+            trunkRadii.Add(20.0); trunkRadii.Add(20.0);
+            branchRadii.Add(10.0); branchRadii.Add(10.0);
 
 
 
@@ -342,7 +342,7 @@ namespace GrasshopperProjects
 
             // The main trunk has radius 20. The second branch curve below gets radius 10, and both
             // are unioned into one brep.
-            tubeArray = Brep.CreatePipe(m_CenterCrv, widthList, sign1, false, PipeCapMode.Flat, false, 0.01, 0.01);
+            tubeArray = Brep.CreatePipe(m_CenterCrv, divDomain, trunkRadii, false, PipeCapMode.Flat, false, 0.01, 0.01);
             Brep combined = Brep.MergeBreps(tubeArray, 0.01);
 
 
@@ -350,7 +350,7 @@ namespace GrasshopperProjects
 
 
             Curve crv2 = Curve.CreateInterpolatedCurve(ptList2, 3);
-            tubeArray = Brep.CreatePipe(crv2, widthList, sign2, false, PipeCapMode.Flat, false, 0.01, 0.01);
+            tubeArray = Brep.CreatePipe(crv2, divDomain, branchRadii, false, PipeCapMode.Flat, false, 0.01, 0.01);
             Brep combined2 = Brep.MergeBreps(tubeArray, 0.01);
 
             breps.Add(combined);
@@ -381,14 +381,14 @@ namespace GrasshopperProjects
 
         private static void SetPlateCylinder()
         {
-            Circle rad;
+            Circle circle;
             List<Point3d> ptList = new List<Point3d>();
             List<Brep> breps = new List<Brep>();
             Brep[] tubeArray;
 
 
 
-            rad = new Circle(new Point3d(0, 0, 0), 10);
+            circle = new Circle(new Point3d(0, 0, 0), 10);
             ptList.Add(new Point3d(0, 0, 0));
             ptList.Add(new Point3d(0, 0, 30));
             ptList.Add(new Point3d(0, 0, 60));
@@ -397,10 +397,10 @@ namespace GrasshopperProjects
             m_CenterCrv = Curve.CreateInterpolatedCurve(ptList, 3);
 
 
-            Cylinder cylinder = new Cylinder(rad, 100);
+            Cylinder cylinder = new Cylinder(circle, 100);
             Brep c4 = cylinder.ToBrep(true, true);
 
-            rad = new Circle(new Point3d(0, 0, 0), 20);
+            circle = new Circle(new Point3d(0, 0, 0), 20);
             Plane p = Plane.WorldXY;
             Interval x = new Interval(-50, 200);
             Interval y = new Interval(-50, 50);
@@ -410,7 +410,7 @@ namespace GrasshopperProjects
             // the cylinders start.
             Box box = new Box(p, x, y, z);
             Brep c0 = box.ToBrep();
-            cylinder = new Cylinder(rad, 30);
+            cylinder = new Cylinder(circle, 30);
             Brep c1 = cylinder.ToBrep(true, true);
 
             // Moves the radius-20, height-30 boss onto the plate at x=150, inside the plate's x

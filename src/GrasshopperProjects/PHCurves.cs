@@ -58,7 +58,7 @@ namespace GrasshopperProjects
             const int order = 3;
             // Cubic Bezier legs are one third of the end derivatives, hence the factor 1/3 on each
             // leg.
-            const double t15 = 0.3333333333333333333333333;
+            const double oneThird = 0.3333333333333333333333333;
 
             const double dt = 0.05;
 
@@ -76,9 +76,9 @@ namespace GrasshopperProjects
             Point3d p0 = Point3d.Origin;
             // Legs are w0², w0·w1 and w1² as (real, imaginary) pairs, each scaled by 1/3. For
             // u0=1, v0=0, u1=0, v1=1 the points are (0,0), (1/3,0), (1/3,1/3), (0,1/3).
-            Point3d p1 = p0 + t15 * new Point3d(m_u0 * m_u0 - m_v0 * m_v0, 2 * m_u0 * m_v0, 0);
-            Point3d p2 = p1 + t15 * new Point3d(m_u0 * m_u1 - m_v0 * m_v1, m_u0 * m_v1 + m_u1 * m_v0, 0);
-            Point3d p3 = p2 + t15 * new Point3d(m_u1 * m_u1 - m_v1 * m_v1, 2 * m_u1 * m_v1, 0);
+            Point3d p1 = p0 + oneThird * new Point3d(m_u0 * m_u0 - m_v0 * m_v0, 2 * m_u0 * m_v0, 0);
+            Point3d p2 = p1 + oneThird * new Point3d(m_u0 * m_u1 - m_v0 * m_v1, m_u0 * m_v1 + m_u1 * m_v0, 0);
+            Point3d p3 = p2 + oneThird * new Point3d(m_u1 * m_u1 - m_v1 * m_v1, 2 * m_u1 * m_v1, 0);
 
             List<Point3d> c = new List<Point3d>();
             c.Add(p0);

@@ -46,10 +46,10 @@ namespace GrasshopperProjects
             List<Point3d> m_colors = new List<Point3d>();
             // Each text item holds whitespace-separated values taken three at a time as one color
             // point.
-            foreach (string dr in Colors)
+            foreach (string text in Colors)
             {
                 // split 255 255 254 255 255 252 ... to {255, 255, 254 ... 252}
-                List<string> pixelstrs = dr.Split(new char[0], StringSplitOptions.RemoveEmptyEntries).ToList();
+                List<string> pixelstrs = text.Split(new char[0], StringSplitOptions.RemoveEmptyEntries).ToList();
 
 
                 // {255, 255, 254 ... 252} to {255, 255, 254 ... 252}

@@ -49,8 +49,6 @@ namespace TransfiniteSurfaces
         {
             int Resolution = 100;
 
-            double u, v;
-
 
             // Sample boundaries used when an input is not connected; GetDataList only overwrites a
             // list that actually receives data.
@@ -79,7 +77,7 @@ namespace TransfiniteSurfaces
             p2.Reparameterize();
             q2.Reparameterize();
 
-            List<Curve> srfs = new List<Curve>() { p1, q1, p2, q2 };
+            List<Curve> curves = new List<Curve>() { p1, q1, p2, q2 };
 
 
             double y = 0;
@@ -117,8 +115,6 @@ namespace TransfiniteSurfaces
                     y = i / (double)Resolution;
                     z = z1 / (double)Resolution;
 
-                    // vBc is never used.
-                    var vBc = p1.PointAt(z);
                     // Ruled blend across y between p1 and q1, taken at parameter z.
                     var hBc = (1 - y) * p1.PointAt(z) + y * q1.PointAt(z);
                     // Ruled blend across z between p2 and q2, taken at parameter y.
@@ -155,7 +151,7 @@ namespace TransfiniteSurfaces
 
 
             DA.SetDataList(0, Srfs);
-            DA.SetDataList(1, srfs);
+            DA.SetDataList(1, curves);
             DA.SetDataList(2, Points);
             DA.SetDataList(3, Points2);
             DA.SetDataList(4, Points5);

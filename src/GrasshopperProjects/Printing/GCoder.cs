@@ -198,13 +198,13 @@ namespace GrasshopperProjects.Printing
             string s = "";
             if (item is double)
             {
-                double drr = (double)Convert.ChangeType(item, typeof(double));
-                s = " " + command + drr.ToS(3);
+                double value = (double)Convert.ChangeType(item, typeof(double));
+                s = " " + command + value.ToS(3);
             }
             if (item is int)
             {
-                int drr = (int)Convert.ChangeType(item, typeof(int));
-                s = " " + command + drr.ToS(3);
+                int value = (int)Convert.ChangeType(item, typeof(int));
+                s = " " + command + value.ToS(3);
             }
             return s;
             

@@ -48,9 +48,6 @@ namespace GrasshopperProjects.Printing
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            List<Curve> m_Curves = new List<Curve>();
-            List<int> m_ChanelLists = new List<int>();
-
             // Nothing runs until a path file is given.
             if (!DA.GetData(0, ref FileName)) return;
             DA.GetData(1, ref DFeedRate);
@@ -59,25 +56,22 @@ namespace GrasshopperProjects.Printing
             DA.GetData(4, ref ExportFileName);
             DA.GetData(5, ref SaveFile);
 
-            string Exfilename = Path.ChangeExtension(FileName, ".gcode");
             // An empty export name writes next to the path file with the extension changed to
             // gcode.
-            if (ExportFileName == "") ExportFileName = Exfilename;
+            if (ExportFileName == "") ExportFileName = Path.ChangeExtension(FileName, ".gcode");
 
             // Reading must come before export, since export indexes the paths and channel IDs read
             // here.
-            GCoder ppp = new GCoder(FileName, ExportFileName);
-            ppp.DepositionFeedRate = DFeedRate;
-            ppp.MoveFeedRate = MFeedRate;
-            ppp.DepositionScale = DepositionScale;
+            GCoder gcoder = new GCoder(FileName, ExportFileName);
+            gcoder.DepositionFeedRate = DFeedRate;
+            gcoder.MoveFeedRate = MFeedRate;
+            gcoder.DepositionScale = DepositionScale;
             
-            ppp.ReadPpaths();
-            if (SaveFile) ppp.ExportGcode();
-            m_Curves = ppp.CurveList;
-            m_ChanelLists = ppp.ChanelList;
+            gcoder.ReadPpaths();
+            if (SaveFile) gcoder.ExportGcode();
 
-            DA.SetDataList(0, m_Curves);
-            DA.SetDataList(1, m_ChanelLists);
+            DA.SetDataList(0, gcoder.CurveList);
+            DA.SetDataList(1, gcoder.ChanelList);
         }
         protected override System.Drawing.Bitmap Icon
         {

@@ -16,8 +16,7 @@ namespace Extensions
         public static T SecondLast<T>(this IEnumerable<T> list)
         {
             var L = list.ToList();
-            var l = L[L.Count() - 2];
-            return l;
+            return L[L.Count - 2];
         }
 
         public static void AddToFront<T>(this List<T> list, T item)

@@ -27,8 +27,7 @@ namespace Extensions
         {
             var list1 = knots.ToList();
             var list2 = knots2.ToList();
-            var dkn = list1.Except(list2).ToList();
-            return dkn;
+            return list1.Except(list2).ToList();
         }
     }
 }

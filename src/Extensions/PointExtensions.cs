@@ -12,14 +12,12 @@ namespace Extensions
         /// </summary>
         public static Point2d ToPoint2d(this Point3d point)
         {
-            Point2d p2d = new Point2d(point.X, point.Y);
-            return p2d;
+            return new Point2d(point.X, point.Y);
         }
 
         public static Point3d ToPoint3d(this Point2d point)
         {
-            Point3d p2d = new Point3d(point.X, point.Y, 0);
-            return p2d;
+            return new Point3d(point.X, point.Y, 0);
         }
 
         /// <summary>
@@ -59,20 +57,17 @@ namespace Extensions
         /// </summary>
         public static Point3d MoveX(this Point3d point, double translation_x)
         {
-            Point3d translated_point = new Point3d(point.X + translation_x, point.Y, point.Z);
-            return translated_point;
+            return new Point3d(point.X + translation_x, point.Y, point.Z);
         }
 
         public static Point3d MoveY(this Point3d point, double translation_y)
         {
-            Point3d translated_point = new Point3d(point.X, point.Y + translation_y, point.Z);
-            return translated_point;
+            return new Point3d(point.X, point.Y + translation_y, point.Z);
         }
 
         public static Point3d MoveZ(this Point3d point, double translation_z)
         {
-            Point3d translated_point = new Point3d(point.X, point.Y, point.Z + translation_z);
-            return translated_point;
+            return new Point3d(point.X, point.Y, point.Z + translation_z);
         }
         #endregion
     }

@@ -106,11 +106,7 @@ namespace GrasshopperProjects
             });
 
 
-            //Breps All
-            List<Brep[]> Breps = new List<Brep[]>();
             DataTree<Brep> pipeTree = new DataTree<Brep>();
-
-            int wo = 0;
 
             //Get arrays and add to tree
             for (int i = 0; i < pipes.Length; i++)
@@ -121,17 +117,7 @@ namespace GrasshopperProjects
                 for (int j = 0; j < pipes[i].Length; j++)
                 {
                     pipeTree.Add(pipes[i][j], path);
-
-                    wo++;
                 }
-            }
-
-
-                //Add to list
-                foreach (Brep[] item in pipes)
-            {
-
-                Breps.Add(item);
             }
 
 

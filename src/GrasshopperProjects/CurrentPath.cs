@@ -54,9 +54,7 @@ namespace GrasshopperProjects
             // the index arrives there unchanged.
             idx--;
 
-            var brep = new Brep();
-            var idxNum = 0;
-            CurrentCurveParallel(PrintPaths, idx, radii, out brep, out idxNum);
+            CurrentCurveParallel(PrintPaths, idx, radii, out Brep brep, out int idxNum);
 
             DA.SetData(0, brep);
             DA.SetData(1, idxNum);

@@ -55,10 +55,7 @@ namespace GrasshopperProjects
             pca.Method = Accord.Statistics.Analysis.PrincipalComponentMethod.Center;
             pca.Whiten = false;
             // Learn the PCA
-            var x = pca.Learn(samples);
-
-            // Learn the PCA and return only:
-            var y = pca.Transform(samples);
+            pca.Learn(samples);
 
             // - data transformed onto two principal components:
             pca.NumberOfOutputs = 2;
@@ -66,10 +63,6 @@ namespace GrasshopperProjects
             // With two outputs each transformed row holds exactly two values, which the loop below
             // reads as indexes 0 and 1.
             var z = pca.Transform(samples);
-            // - data transformed to fractional representation:
-            pca.ExplainedVariance = 0.8;
-
-            var w = pca.Transform(samples);
 
             List<Point3d> points = new List<Point3d>();
 

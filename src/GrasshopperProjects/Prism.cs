@@ -186,8 +186,7 @@ namespace GrasshopperProjects
                 clone_p2.Transform(c);
                 clone_p1.Transform(d);
                 clone_p2.Transform(d);
-                Line line2 = new Line(clone_p1, clone_p2);
-                m_PrintLines[i] = line2;
+                m_PrintLines[i] = new Line(clone_p1, clone_p2);
             }
             #endregion
             // Reversal must follow the move so direction choices use final coordinates; tubes are
@@ -216,8 +215,7 @@ namespace GrasshopperProjects
 
                 if (p1.DistanceTo(p3) < p1.DistanceTo(p2))
                 {
-                    Line line2 = new Line(p3, p2);
-                    m_PrintLines[i] = line2;
+                    m_PrintLines[i] = new Line(p3, p2);
                 }
             }
         }

@@ -12,7 +12,6 @@ namespace Accord.Statistics.Analysis
     {
         double[] mean;
         double[][] components;
-        double[] proportions;
         int numberOfOutputs;
 
         public PrincipalComponentAnalysis(PrincipalComponentMethod method, bool whiten, int numberOfOutputs)
@@ -37,20 +36,6 @@ namespace Accord.Statistics.Analysis
         }
 
         /// <summary>
-        /// Setting it keeps the fewest components that together explain that share of the variance.
-        /// </summary>
-        public double ExplainedVariance
-        {
-            set
-            {
-                double sum = 0;
-                int k = 0;
-                while (k < proportions.Length && sum < value) sum += proportions[k++];
-                numberOfOutputs = k;
-            }
-        }
-
-        /// <summary>
         /// Learns the mean and the components, ordered by variance; returns the components.
         /// </summary>
         public double[][] Learn(double[][] samples)
@@ -61,9 +46,7 @@ namespace Accord.Statistics.Analysis
             var covariance = X.TransposeThisAndMultiply(X) / (n - 1);
             var evd = covariance.Evd(Symmetricity.Symmetric);
             var order = Enumerable.Range(0, d).OrderByDescending(j => evd.EigenValues[j].Real).ToArray();
-            double total = order.Sum(j => evd.EigenValues[j].Real);
             components = order.Select(j => evd.EigenVectors.Column(j).ToArray()).ToArray();
-            proportions = order.Select(j => evd.EigenValues[j].Real / total).ToArray();
             return components;
         }
 

@@ -50,7 +50,7 @@ namespace Grasshopper2
             
 
             SetT0Net();
-            // One net normally gives four surfaces, 25 edge lines and 84 grid lines.
+            // One net normally gives four surfaces, 21 edge lines and 84 grid lines.
             foreach (var T0Net in m_T0Nets)
             {
                 List<Point3d> BBs = SetBBcoeffs(T0Net);

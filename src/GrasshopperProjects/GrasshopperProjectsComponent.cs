@@ -39,8 +39,7 @@ namespace GrasshopperProjects
 
 
         /// <summary>
-        /// Never assigned in the shown code, so it stays 0 and SetBase builds no base unless
-        /// another caller sets it.
+        /// Never assigned, so it stays 0 and SetBase builds no base.
         /// </summary>
         static int m_BaseIndex;
         

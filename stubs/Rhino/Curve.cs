@@ -149,7 +149,7 @@ namespace Rhino.Geometry
             return U;
         }
 
-        // Used only by TweenCurves, which no job runs.
+        // Used only by TweenCurves, whose builders nothing calls.
         public static Curve[] CreateTweenCurves(Curve curve0, Curve curve1, int numCurves, double tolerance) =>
             throw new NotSupportedException("The Rhino stand-in has no tween curves.");
 
@@ -383,7 +383,7 @@ namespace Rhino.Geometry
         public double Radius { get; }
     }
 
-    // Used only by TweenCurves, which no job runs.
+    // Used only by TweenCurves, whose builders nothing calls.
     public struct Arc
     {
         public Arc(Point3d startPoint, Point3d pointOnInterior, Point3d endPoint) { }

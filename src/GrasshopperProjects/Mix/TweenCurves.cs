@@ -269,7 +269,7 @@ namespace GrasshopperProjects.Mix
             // already in m_Curves from earlier calls.
             for (int i = 0; i < m_Curves.Count; i++)
             {
-                m_Curves[i].Rotate(-0.7853981633974483, Vector3d.ZAxis, Point3d.Origin);
+                m_Curves[i].Rotate(-Math.PI / 4, Vector3d.ZAxis, Point3d.Origin);
             }
         }
         static void SetTorusModel()

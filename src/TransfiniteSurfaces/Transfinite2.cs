@@ -90,7 +90,6 @@ namespace TransfiniteSurfaces
             List<Point3d> Points = new List<Point3d>();
             List<Point3d> Points2 = new List<Point3d>();
             List<Point3d> Points3 = new List<Point3d>();
-            List<Point3d> Points4 = new List<Point3d>();
             List<Point3d> Points5 = new List<Point3d>();
 
 
@@ -124,14 +123,12 @@ namespace TransfiniteSurfaces
                     // Boolean sum: the two ruled blends minus the bilinear corner patch, which was
                     // counted twice.
                     var transFinite1 = new Point3d(hBc.X + VhBC.X - bilinearc.X, hBc.Y + VhBC.Y - bilinearc.Y, hBc.Z + VhBC.Z - bilinearc.Z);
-                    var SumPoint = new Point3d(hBc.X + VhBC.X, hBc.Y + VhBC.Y, hBc.Z + VhBC.Z);
 
 
 
                     Points.Add(hBc);
                     Points2.Add(VhBC);
                     Points3.Add(bilinearc);
-                    Points4.Add(SumPoint);
                     Points5.Add(transFinite1);
 
 

@@ -105,8 +105,9 @@ namespace GrasshopperProjects
         }
         /// <summary>
         /// Builds one layer of parallel lines per tube diameter, centred on tube centres. Example:
-        /// radius 1 and height 5 gives layers at z 1 and 3 only, since 5 is not below the height. Any case other than 1, 2 or 3 adds no lines, and the bounding box step then
-        /// runs on an empty point list.
+        /// radius 1 and height 5 gives layers at z 1 and 3 only, since 5 is not below the height.
+        /// Any case other than 1, 2 or 3 adds no lines, and the bounding box step then runs on an
+        /// empty point list.
         /// </summary>
         private static void GeneratePrintLines()
         {

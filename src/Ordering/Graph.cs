@@ -332,8 +332,7 @@ namespace Ordering
                 if (!System.IO.File.Exists(iconPath)) return null;
                 using (Image image = Image.FromFile(iconPath))
                 {
-                    Bitmap bitmap = new Bitmap(image);
-                    return bitmap;
+                    return new Bitmap(image);
                 }
             }
         }
